@@ -1,0 +1,63 @@
+using System.Collections;
+using System.Collections.Generic;
+using RalteRix.State;
+using UnityEngine;
+using UnityEngine.UI;
+
+namespace RalteRix.UI
+{
+    /// <summary>
+    /// 提示面板
+    /// </summary>
+    public class ErrorInfo : BaseUI
+    {
+        /// <summary>
+        /// 当前需要提示的信息
+        /// </summary>
+        public EErrorInfoType m_CurMassage;
+
+        private Text m_Log;
+
+        private bool m_bools = true;
+
+        // Use this for initialization
+        void Start()
+        {
+            // Expects the message Text on the second child; with fewer than two children GetChild
+            // throws.
+            m_Log = transform.GetChild(1).GetComponent<Text>();
+            gameObject.SetActive(false);
+        }
+
+        public void ChangeNameErrCallBack(string str)
+        {
+            // A null message keeps the previous text on the panel.
+            if (str != null)
+            {
+                m_Log.text = str;
+            }
+        }
+
+        public override void OpenPanel()
+        {
+            base.OpenPanel();
+            // m_bools blocks reopening while the panel is showing, so calls made during the 1.5
+            // seconds are ignored and the hide timer is not restarted.
+            if (m_bools)
+            {
+                m_bools = false;
+                gameObject.SetActive(true);
+                StartCoroutine("Hidepanel");
+            }
+        }
+
+        IEnumerator Hidepanel()
+        {
+            yield return new WaitForSeconds(1.5f);
+            // The flag is reset before deactivating, so the next OpenPanel can show the panel
+            // again.
+            m_bools = true;
+            gameObject.SetActive(false);
+        }
+    }
+}
