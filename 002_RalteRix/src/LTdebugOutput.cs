@@ -24,6 +24,8 @@ public class LTdebugOutput : MonoBehaviour
         // The log starts hidden. AddLine shows it and its buttons again on the first message.
         CloseSB();
         Debug.RegistExceptionHandler();
+        m_CloseButton.GetComponent<Button>().onClick.AddListener(CloseLog);
+        m_ScrollButton.GetComponent<Button>().onClick.AddListener(SetScrollBuntton);
 
         DontDestroyOnLoad(gameObject);
     }

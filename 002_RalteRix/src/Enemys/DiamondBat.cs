@@ -4,7 +4,6 @@ using RalteRix.State;
 using RalteRix.Managers;
 using RalteRix.Players;
 using LitJson;
-using LTUnityTools.Tools;
 
 namespace RalteRix.Enemys
 {

@@ -75,6 +75,13 @@ namespace RalteRix.Joystick
             m_CurDirection = EDirection.Origin;
             m_LastCurDirection = EDirection.Origin;
             m_UIJoystickShow = FindObjectOfType<UIJoystickShow>();
+            m_ETCJoystick.onMoveStart.AddListener(StartMove);
+            m_ETCJoystick.onMove.AddListener(SustainMove);
+            m_ETCJoystick.onMoveEnd.AddListener(MoveEnd);
+            m_ETCJoystick.onDownUp.AddListener(OnDownDirectionUp);
+            m_ETCJoystick.onDownDown.AddListener(OnDownDirectionDown);
+            m_ETCJoystick.onDownLeft.AddListener(OnDownDirectionLeft);
+            m_ETCJoystick.onDownRight.AddListener(OnDownDirectionRight);
         }
 
         /// <summary>

@@ -1,6 +1,5 @@
 using System.Collections;
 using System.Collections.Generic;
-using LTUnityTools.Tools;
 using RalteRix.Singletons;
 using UnityEngine;
 

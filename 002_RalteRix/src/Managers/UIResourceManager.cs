@@ -1,5 +1,4 @@
 using UnityEngine;
-using WelvoNia.Managers.AssetKits;
 using RalteRix.Singletons;
 using RalteRix.UI;
 using UnityEngine.UI;

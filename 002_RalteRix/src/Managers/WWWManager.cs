@@ -17,7 +17,8 @@ namespace RalteRix.Managers
         private WWW www;
         private SaveManager m_SaveManager;
         private UserManager m_UserManager;
-        private static string s_Url = "http://game-gateway.example/gateway.php?";
+        private static string s_Gateway = Environment.GetEnvironmentVariable("RALTERIX_GATEWAY");
+        private static string s_Url = (s_Gateway ?? "http://game-gateway.example") + "/gateway.php?";
         private string CHANGEUSERNAMEURL = s_Url + "m=main&a=changeName&newName=";
         private string UPLOADDATAURL = s_Url + "m=main&a=save&sid=";
         private string EXPENDITUREURL = s_Url + "m=main&a=useGold&sid=";
@@ -181,7 +182,7 @@ namespace RalteRix.Managers
         /// <param name="goldType"></param>
         public void RequestGetOrderIdCallBack(string goldType)
         {
-            string url = "http://203.0.113.10:9100/gateway.php?m=pay&a=makeClientOrder&channel=yiJie&payId=" + goldType + "&uid=" + m_Uid + "&sid=" + m_Sid;
+            string url = (s_Gateway ?? "http://203.0.113.10:9100") + "/gateway.php?m=pay&a=makeClientOrder&channel=yiJie&payId=" + goldType + "&uid=" + m_Uid + "&sid=" + m_Sid;
 
             Debug.Log("请求OrderId payId=" + goldType);
             StartCoroutine("RequestGetOrderId", url);

@@ -3,7 +3,6 @@ using RalteRix.Interface;
 using RalteRix.Joystick;
 using RalteRix.Managers;
 using RalteRix.Props;
-using RalteRix.Scene.Sound;
 using RalteRix.SceneElements;
 using RalteRix.Singletons;
 using RalteRix.State;

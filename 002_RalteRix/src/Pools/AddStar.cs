@@ -1,5 +1,4 @@
 using UnityEngine;
-using RalteRix.Scene.LevelTools;
 using RalteRix.Interface;
 using UnityEngine.UI;
 using RalteRix.Managers;

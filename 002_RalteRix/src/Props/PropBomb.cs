@@ -1,5 +1,4 @@
 using UnityEngine;
-using RalteRix.Scene.LevelTools;
 using RalteRix.State;
 using RalteRix.Managers;
 using RalteRix.Singletons;

@@ -1,5 +1,5 @@
 using UnityEngine;
-using DataUpLoad;
+using RalteRix.Core;
 using LTDebug;
 using UnityEngine.UI;
 using LitJson;

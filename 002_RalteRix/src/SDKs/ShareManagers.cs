@@ -1,5 +1,4 @@
 using RalteRix.Managers;
-using Uniject;
 using RalteRix.Singletons;
 using UnityEngine;
 using System.Collections;

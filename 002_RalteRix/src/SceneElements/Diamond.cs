@@ -3,7 +3,7 @@ using RalteRix.Enemys;
 using RalteRix.Managers;
 using RalteRix.Interface;
 using RalteRix.State;
-using DataUpLoad;
+using RalteRix.Core;
 using LTDebug;
 using UnityEngine.UI;
 using LitJson;

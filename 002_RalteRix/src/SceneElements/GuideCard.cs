@@ -1,7 +1,7 @@
 using UnityEngine;
 using RalteRix.Managers;
 using RalteRix.Interface;
-using DataUpLoad;
+using RalteRix.Core;
 using LTDebug;
 using UnityEngine.UI;
 using LitJson;

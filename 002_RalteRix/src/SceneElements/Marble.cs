@@ -1,6 +1,6 @@
 using UnityEngine;
 using RalteRix.Interface;
-using DataUpLoad;
+using RalteRix.Core;
 using LTDebug;
 using UnityEngine.UI;
 using LitJson;

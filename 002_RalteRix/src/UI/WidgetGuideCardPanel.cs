@@ -3,7 +3,6 @@ using UnityEngine.UI;
 using UnityEngine.EventSystems;
 using RalteRix.Managers;
 using RalteRix.Joystick;
-using RalteRix.Configs;
 using RalteRix.Singletons;
 using System.Collections;
 

@@ -7,7 +7,7 @@ using UnityEngine.UI;
 using RalteRix.Singletons;
 using RalteRix.Levels;
 using RalteRix.Managers;
-using RalteRix.Users;
+using RalteRix.UserInfo;
 using RalteRix.SDKs;
 
 namespace RalteRix.UI

@@ -3,7 +3,7 @@ using System.Collections;
 using UnityEngine.SceneManagement;
 using RalteRix.Managers;
 using RalteRix.Singletons;
-using RalteRix.Configs;
+using RalteRix.State;
 using UnityEngine.UI;
 using RalteRix.Joystick;
 using RalteRix.SDKs;
@@ -71,7 +71,7 @@ namespace RalteRix.UI
             // On death the death image is swapped in before the size is reset. On timeout the
             // existing image is kept. Both paths log the level as "关卡" plus its number, with a
             // reason string.
-            if (m_HeroManager.m_HeroDiaType == HeroDiaType.死亡)
+            if (m_HeroManager.m_HeroDiaType == EHeroDiaType.Dia)
             {
                 m_UIRM.SetDiaPanelImg(m_Image);
                 m_Image.SetNativeSize();

@@ -5,8 +5,6 @@ using RalteRix.Levels;
 using RalteRix.SDKs;
 using RalteRix.Managers;
 using RalteRix.Singletons;
-using RalteRix.LevelClasss.DataUseClasss;
-using RalteRix.LevelClasss.RandomMapClasss;
 using RalteRix.Ranks;
 
 namespace RalteRix.UI

@@ -1,0 +1,12 @@
+namespace RalteRix.SceneElements
+{
+    public enum EStoneMoveType
+    {
+        NoMove,
+        Down,
+        Left,
+        Right,
+        PlayerLeft,
+        playerRight
+    }
+}

@@ -1,0 +1,11 @@
+namespace RalteRix.State
+{
+    public enum EBuffType
+    {
+        AddSpeed,
+        Rage,
+        Reverse,
+        Shield,
+        SlowSpeed
+    }
+}

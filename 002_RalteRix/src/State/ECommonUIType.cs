@@ -1,0 +1,9 @@
+namespace RalteRix.State
+{
+    public enum ECommonUIType
+    {
+        Other,
+        BuyDiamond,
+        BuyTimer
+    }
+}

@@ -1,0 +1,7 @@
+namespace RalteRix.State
+{
+    public enum EEnemyType
+    {
+        VampireBat
+    }
+}

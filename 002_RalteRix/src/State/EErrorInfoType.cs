@@ -1,0 +1,6 @@
+namespace RalteRix.State
+{
+    public enum EErrorInfoType
+    {
+    }
+}
