@@ -16,6 +16,8 @@ namespace UnityEngine
 
         // Where Debug prints; null = silent.
         public static TextWriter LogOut { get; set; } = Console.Out;
+        // For a host that runs frames faster than real time: every WWW or UnityWebRequest is answered before the game goes on.
+        public static bool WaitForRequests { get { return Http.wait; } set { Http.wait = value; } }
         public static float DeltaTime { get { return Time.deltaTime; } set { Time.deltaTime = value; } }
         public static string ResourcesDir { get { return AssetDb.dir; } }
         public static string DataDir { get; private set; }

@@ -110,10 +110,13 @@ namespace UnityEngine
     {
         static readonly HttpClient s_Client = new HttpClient { Timeout = TimeSpan.FromSeconds(15) };
 
+        // Set by a host that runs frames faster than real time: each request is answered before the game goes on.
+        internal static bool wait;
+
         // GET in the background; done(statusCode, reasonPhrase, body, errorOrNull). A failed connection gives code 0.
         internal static void Get(string url, Action<long, string, string, string> done)
         {
-            Task.Run(async () =>
+            Task request = Task.Run(async () =>
             {
                 try
                 {
@@ -123,6 +126,7 @@ namespace UnityEngine
                 }
                 catch (Exception e) { done(0, null, "", e.Message); }
             });
+            if (wait) request.Wait();
         }
     }
 
