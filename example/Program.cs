@@ -43,7 +43,7 @@ static class Program
             if (waitFrames > 0) waitFrames--;
             Thread.Sleep(TimeSpan.FromSeconds(EngineHost.DeltaTime));
         }
-        if (!EngineHost.QuitRequested) EngineHost.Quit();
+        EngineHost.Quit();
         return 0;
     }
 
@@ -70,7 +70,7 @@ static class Program
                 foreach (var t in EngineHost.Texts()) Console.WriteLine(t.Key + ": " + t.Value);
                 break;
             case "map": Console.Write(Map()); break;
-            case "quit": EngineHost.Quit(); break;
+            case "quit": Application.Quit(); break;
             default: Console.WriteLine(Help); break;
         }
         return 0;

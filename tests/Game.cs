@@ -39,6 +39,7 @@ static class Game
         YiJieSdk.PayAnswer = false;
         EngineHost.Start(null, dataDir ?? Directory.CreateTempSubdirectory("ralterix").FullName);
         Assert.True(EngineHost.RunUntil(() => EngineHost.Find(Play) != null, 5));
+        EngineHost.Step(2);
     }
 
     /// <summary>Boots, clicks Play and runs until the main scene shows the top bar.</summary>
