@@ -110,6 +110,8 @@ namespace RalteRix.UI
             base.ClosePanel();
             this.m_Joystick.HideJoystick(true);
             this.m_AudioManager.PlaySource("OnClick");
+            this.m_SaveManager.SaveVolume(this.m_SliderVolume.value);
+            this.m_SaveManager.SaveSoundEffect(this.m_SliderSoundEffect.value);
             this.m_TimerManager.AgainStartTimer();
             this.m_EnemyManager.IsStopEnemyMove(false);
             this.m_HeroManager.StopPlayerMove(false);
