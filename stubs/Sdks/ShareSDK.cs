@@ -6,9 +6,9 @@ using UnityEngine;
 
 namespace cn.sharesdk.unity3d
 {
-    public enum ContentType { Auto = 0, Text = 1, Image = 2, Webpage = 4 }
-    public enum ResponseState { Begin = 0, Success = 1, Fail = 2, Cancel = 3 }
-    public enum PlatformType { Unknown = 0, SinaWeibo = 1, QZone = 6, WeChat = 22, WeChatMoments = 23, QQ = 24 }
+    public enum ContentType { Webpage }
+    public enum ResponseState { Success, Fail, Cancel }
+    public enum PlatformType { Unknown }
 
     public class ShareContent
     {
@@ -42,7 +42,7 @@ namespace cn.sharesdk.unity3d
                 result["error_code"] = -1;
                 result["error_msg"] = "share failed";
             }
-            if (shareHandler != null) shareHandler(id, NextResult, PlatformType.WeChat, result);
+            if (shareHandler != null) shareHandler(id, NextResult, PlatformType.Unknown, result);
             return id;
         }
     }

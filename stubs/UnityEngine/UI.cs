@@ -1,6 +1,5 @@
 // Stands in for Unity's UnityEvents, the uGUI components (UnityEngine.UI) and the pointer-event interfaces (EventSystems).
 using System.Collections.Generic;
-using System.Reflection;
 using UnityEngine.Events;
 
 namespace UnityEngine.Events
@@ -8,25 +7,7 @@ namespace UnityEngine.Events
     public delegate void UnityAction();
     public delegate void UnityAction<T0>(T0 arg0);
 
-    public abstract class UnityEventBase
-    {
-        // Persistent calls as the inspector would wire them: "TypeName.Method", aimed at the first active object
-        // holding that script; a one-parameter method gets the event's argument.
-        internal readonly List<string> persistent = new List<string>();
-
-        internal void InvokePersistent(object arg)
-        {
-            foreach (string call in persistent)
-            {
-                int dot = call.LastIndexOf('.');
-                System.Type t = AssetDb.FindType(call.Substring(0, dot));
-                Object target = t == null ? null : Object.FindObjectOfType(t);
-                MethodInfo m = target == null ? null : EngineLoop.Method(t, call.Substring(dot + 1));
-                if (m == null) Debug.LogWarning("Persistent call '" + call + "' has no target");
-                else EngineLoop.Call(target, m.Name, arg);
-            }
-        }
-    }
+    public abstract class UnityEventBase { }
 
     public class UnityEvent : UnityEventBase
     {
@@ -37,7 +18,6 @@ namespace UnityEngine.Events
 
         public void Invoke()
         {
-            InvokePersistent(null);
             foreach (UnityAction a in m_Calls.ToArray()) a();
         }
     }
@@ -51,7 +31,6 @@ namespace UnityEngine.Events
 
         public void Invoke(T0 arg0)
         {
-            InvokePersistent(arg0);
             foreach (UnityAction<T0> a in m_Calls.ToArray()) a(arg0);
         }
     }
