@@ -105,7 +105,7 @@ public class LevelEndTests
     }
 
     [Fact]
-    public void DeathOrTimeUpShowsTheLosePanelWithItsCauseAndItsButtonsWork()
+    public void DeathShowsTheLosePanelWithItsCauseAndItsButtonsWork()
     {
         // Map 3: Rage is picked up and runs out, then the diamond bat reaches the hero.
         Game.EnterLevel(3);
@@ -130,19 +130,6 @@ public class LevelEndTests
         Assert.Equal(GameServer.Server.ShareAward, UserManager.GetInstance().m_User.m_GoldNum);
         Reenter(Lose + "/ResetGameButton/AnewStartGame");
         Assert.False(Game.Active(Lose));
-
-        // Level 1 left alone: the 120 s run out (in long frames; nothing moves).
-        Game.EnterLevel(1);
-        EngineHost.DeltaTime = 0.5f;
-        EngineHost.RunSeconds(121);
-        EngineHost.DeltaTime = 1f / 30;
-        EngineHost.RunSeconds(1.5f);
-        Assert.True(Game.Active(Lose));
-        Assert.Null(Sprite(Lose + "/ShadeBg"));
-        Assert.Equal("TDGAMission.OnFailed(关卡1, 时间到了)", TalkingDataGA.Calls.Last());
-        Assert.True(EngineHost.Click(Lose + "/ReturnMainButton/Return"));
-        EngineHost.Step(2);
-        Assert.Equal("MainScene", EngineHost.ActiveScene);
     }
 
     [Fact]

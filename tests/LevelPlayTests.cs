@@ -173,7 +173,12 @@ public class LevelPlayTests
         {
             EngineHost.DeltaTime = dt;
         }
+        // The lose panel for a time-out: no death image, the cause reported, and its return button.
         Assert.True(Game.Active("Canvas/WidgetLoseUI/LosePanel"));
-        Assert.Contains(TalkingDataGA.Calls, c => c.Contains("时间到了"));
+        Assert.Null(EngineHost.Find("Canvas/WidgetLoseUI/LosePanel/ShadeBg").GetComponent<UnityEngine.UI.Image>().overrideSprite);
+        Assert.Equal("TDGAMission.OnFailed(关卡1, 时间到了)", TalkingDataGA.Calls.Last());
+        Assert.True(EngineHost.Click("Canvas/WidgetLoseUI/LosePanel/ReturnMainButton/Return"));
+        EngineHost.Step(2);
+        Assert.Equal("MainScene", EngineHost.ActiveScene);
     }
 }
