@@ -17,7 +17,6 @@ static class Program
     {
         { "Player", 'H' }, { "Soil", '.' }, { "Marble", '#' }, { "Stone", 'O' }, { "Diamond", 'D' }, { "MagicStone", 'M' },
         { "GuideCard", 'G' }, { "Prop", 'R' }, { "Buff", 'B' }, { "Enemy", 'V' }, { "Enemy2", 'W' },
-        { "Portal", 'E' }, { "SpiderWeb", 'S' },
     };
 
     static int Main()
@@ -94,7 +93,7 @@ static class Program
 
     static void Report(bool done) { Console.WriteLine(done ? "ok" : "not there, inactive or not usable"); }
 
-    // The level grid, a letter per piece by its tag (or name where it has none).
+    // The level grid, a letter per piece by its tag.
     static string Map()
     {
         LevelManager level = LevelManager.GetInstance();
@@ -105,9 +104,8 @@ static class Program
             for (int j = 0; j < level.m_Maps.GetLength(1); j++)
             {
                 GameObject g = level.m_Maps[i, j];
-                char c = ' ';
-                if (g != null && !Letters.TryGetValue(g.tag, out c) && !Letters.TryGetValue(g.name.Replace("(Clone)", ""), out c)) c = '?';
-                sb.Append(c);
+                char c;
+                sb.Append(g == null ? ' ' : Letters.TryGetValue(g.tag, out c) ? c : '?');
             }
             sb.Append('\n');
         }
