@@ -8,9 +8,9 @@ using System.Threading.Tasks;
 
 namespace UnityEngine
 {
-    public enum LogType { Error, Assert, Warning, Log, Exception }
-    public enum RuntimePlatform { OSXEditor = 0, OSXPlayer = 1, WindowsPlayer = 2, WindowsEditor = 7, IPhonePlayer = 8, Android = 11, LinuxPlayer = 13, LinuxEditor = 16 }
-    public enum NetworkReachability { NotReachable, ReachableViaCarrierDataNetwork, ReachableViaLocalAreaNetwork }
+    public enum LogType { Error, Warning, Log, Exception }
+    public enum RuntimePlatform { LinuxPlayer, Android }
+    public enum NetworkReachability { NotReachable, ReachableViaLocalAreaNetwork }
 
     public static class Application
     {
@@ -58,7 +58,7 @@ namespace UnityEngine
             string text = message == null ? "Null" : message.ToString();
             TextWriter w = EngineHost.LogOut;
             if (w != null)
-                lock (w) w.WriteLine("[" + (type == LogType.Assert ? "Error" : type.ToString()) + "] " + text + (stackTrace == "" ? "" : "\n" + stackTrace));
+                lock (w) w.WriteLine("[" + type + "] " + text + (stackTrace == "" ? "" : "\n" + stackTrace));
             Application.Raise(text, stackTrace, type);
         }
     }
