@@ -77,10 +77,9 @@ namespace UnityEngine
     {
         // A fixed step; the host may change it (EngineHost.DeltaTime).
         public static float deltaTime { get; internal set; } = 1f / 30f;
-        public static float time { get { return (float)EngineLoop.time; } }
     }
 
-    public enum KeyCode { None = 0, Escape = 27, Space = 32 }
+    public enum KeyCode { Escape }
 
     public static class Input
     {
