@@ -22,7 +22,6 @@ namespace UnityEngine
         public static string ResourcesDir { get { return AssetDb.dir; } }
         public static string DataDir { get; private set; }
         public static string ActiveScene { get { return EngineLoop.activeScene; } }
-        public static int FrameCount { get { return EngineLoop.frame; } }
         public static bool QuitRequested { get { return EngineLoop.quitRequested; } }
 
         // Resets the engine (objects, coroutines, pending loads, time, input, Application settings, the random seed),
@@ -67,8 +66,6 @@ namespace UnityEngine
             foreach (var kv in s_Statics)
                 kv.Key.SetValue(null, kv.Value is System.Collections.ICollection ? Activator.CreateInstance(kv.Value.GetType()) : kv.Value);
         }
-
-        public static void LoadSceneNow(string name) { EngineLoop.LoadNow(name); }
 
         public static void Step(int frames = 1)
         {
