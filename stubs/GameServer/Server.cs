@@ -31,36 +31,25 @@ namespace GameServer
         }
 
         readonly Dictionary<string, Player> m_Players = new Dictionary<string, Player>();
-        TcpListener m_Listener;
-
         public int Port { get; private set; }
 
         /// <summary>Listens on 127.0.0.1 (port 0 picks a free one) and returns the base URL, e.g. "http://127.0.0.1:9100".</summary>
         public string Start(int port)
         {
-            m_Listener = new TcpListener(IPAddress.Loopback, port);
-            m_Listener.Start();
-            Port = ((IPEndPoint)m_Listener.LocalEndpoint).Port;
-            Task.Run(Accept);
+            TcpListener listener = new TcpListener(IPAddress.Loopback, port);
+            listener.Start();
+            Port = ((IPEndPoint)listener.LocalEndpoint).Port;
+            Task.Run(() => Accept(listener));
             return "http://127.0.0.1:" + Port;
         }
 
-        public void Stop()
+        async Task Accept(TcpListener listener)
         {
-            m_Listener.Stop();
-        }
-
-        async Task Accept()
-        {
-            try
+            while (true)
             {
-                while (true)
-                {
-                    TcpClient c = await m_Listener.AcceptTcpClientAsync();
-                    _ = Task.Run(() => Serve(c));
-                }
+                TcpClient c = await listener.AcceptTcpClientAsync();
+                _ = Task.Run(() => Serve(c));
             }
-            catch (Exception) { } // Stop() ends the loop
         }
 
         async Task Serve(TcpClient c)
