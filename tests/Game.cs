@@ -86,6 +86,19 @@ static class Game
         return g != null && g.activeInHierarchy;
     }
 
+    /// <summary>The name of the sprite the Image at that path shows, or null.</summary>
+    public static string Sprite(string path)
+    {
+        Sprite s = EngineHost.Find(path).GetComponent<Image>().overrideSprite;
+        return s == null ? null : s.name;
+    }
+
+    /// <summary>That many joystick steps in one direction.</summary>
+    public static void Tap(float x, float y, int times = 1)
+    {
+        for (int i = 0; i < times; i++) Step(x, y);
+    }
+
     /// <summary>One step of the joystick: pushed for a frame, released, and the step run out.</summary>
     public static void Step(float x, float y, float seconds = 0.4f)
     {

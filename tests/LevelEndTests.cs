@@ -41,12 +41,6 @@ public class LevelEndTests
         return int.Parse(t[0]) * 60 + int.Parse(t[1]);
     }
 
-    static string Sprite(string path)
-    {
-        Sprite s = EngineHost.Find(path).GetComponent<Image>().overrideSprite;
-        return s == null ? null : s.name;
-    }
-
     [Fact]
     public void WinningShowsTheResultsUploadsThemAndOffersReturnRetryAndNext()
     {
@@ -74,7 +68,7 @@ public class LevelEndTests
         Assert.True(EngineHost.RunUntil(() => EngineHost.ActiveScene == "MainScene" && Game.Text(Game.TopBar + "StarNumTxt") != null, 5));
         EngineHost.Step(2);
         Assert.Equal("3/288", Game.Text(Game.TopBar + "StarNumTxt"));
-        Assert.Equal("Icons/LightStar", Sprite(Level1 + "Star_C"));
+        Assert.Equal("Icons/LightStar", Game.Sprite(Level1 + "Star_C"));
         Assert.Equal("2", Game.Text("Canvas/WidgetLevelMenuPanel/ScrollView/Mask/LevelGroup/1/Level/Level"));
 
         Reenter(Level1 + "BgLast");
@@ -119,7 +113,7 @@ public class LevelEndTests
         Assert.False(Game.Active(Lose));
         EngineHost.RunSeconds(1);
         Assert.True(Game.Active(Lose));
-        Assert.Equal("Icons/DieByTime", Sprite(Lose + "/ShadeBg"));
+        Assert.Equal("Icons/DieByTime", Game.Sprite(Lose + "/ShadeBg"));
         Assert.Contains("TDGAMission.OnFailed(关卡3, 玩家死亡)", TalkingDataGA.Calls.Skip(calls));
         int left = TimeLeft();
         EngineHost.RunSeconds(2);
@@ -250,7 +244,7 @@ public class LevelEndTests
         Assert.True(EngineHost.Click(Results + "NextButton/NextBtn"));
         EngineHost.Step(2);
         Assert.Equal("LevelScene", EngineHost.ActiveScene);
-        Assert.Equal("PromptImage/Num130", Sprite("Canvas/WidgetOpenLevelPrompt/BackGround/DiamondNum"));
+        Assert.Equal("PromptImage/Num130", Game.Sprite("Canvas/WidgetOpenLevelPrompt/BackGround/DiamondNum"));
         Assert.True(EngineHost.Click("Canvas/WidgetOpenLevelPrompt/BackGround/CloseBtn"));
         Assert.False(Game.Active("Canvas/WidgetOpenLevelPrompt/BackGround"));
     }

@@ -11,11 +11,6 @@ public class LevelPiecesTests
 {
     const string Key = "Canvas/FunctionKey", Joystick = "Canvas/Joystick/m_ETCJoystick";
 
-    static void Steps(float x, float y, int n)
-    {
-        for (int i = 0; i < n; i++) Game.Step(x, y);
-    }
-
     /// <summary>Holds the function key, pushes the joystick that way, lets both go.</summary>
     static void Use(float x, float y)
     {
@@ -32,12 +27,6 @@ public class LevelPiecesTests
         return g == null ? null : g.tag;
     }
 
-    static string Sprite(Transform t)
-    {
-        Sprite s = t.GetComponent<Image>().overrideSprite;
-        return s == null ? null : s.name;
-    }
-
     /// <summary>Whether the hero carries the buff's effect, shown.</summary>
     static bool Effect(string name)
     {
@@ -51,15 +40,15 @@ public class LevelPiecesTests
     public void RageKillsABatShieldKeepsItOffAndWithoutEitherItKillsTheHero()
     {
         Game.EnterLevel(3);
-        Steps(1, 0, 3); // Rage at (3,3), then the soil between the hero and the DiamondBat's corridor
+        Game.Tap(1, 0, 3); // Rage at (3,3), then the soil between the hero and the DiamondBat's corridor
         Assert.True(EngineHost.RunUntil(() => Object.FindObjectOfType<DiamondBat>() == null, 5));
         Assert.True(Game.Hero != null);
         Assert.Equal(1, EnemyManager.GetInstance().GetCurEnemyCount());
 
-        Steps(-1, 0, 3);
-        Steps(0, -1, 10); // the Shield at (13,1)
-        Steps(0, 1, 6);
-        Steps(1, 0, 3); // (7,4), beside the VampireBat's corridor
+        Game.Tap(-1, 0, 3);
+        Game.Tap(0, -1, 10); // the Shield at (13,1)
+        Game.Tap(0, 1, 6);
+        Game.Tap(1, 0, 3); // (7,4), beside the VampireBat's corridor
         EngineHost.RunSeconds(3);
         Assert.True(Game.Hero != null);
         Assert.False(Game.Active("Canvas/WidgetLoseUI/LosePanel"));
@@ -73,32 +62,32 @@ public class LevelPiecesTests
     {
         Game.EnterLevel(2);
         PropManager props = PropManager.GetInstance();
-        Transform icon = EngineHost.Find(Key).transform.GetChild(0);
+        string icon = EngineHost.PathOf(EngineHost.Find(Key).transform.GetChild(0).gameObject);
         Use(1, 0); // the tongue eats the soil at (2,2)
         EngineHost.RunSeconds(0.5f);
         Assert.Null(Cell(2, 2));
 
-        Steps(1, 0, 2); // the Fireball at (2,3)
+        Game.Tap(1, 0, 2); // the Fireball at (2,3)
         Assert.Equal(EPropType.Fireball, props.CurProp);
-        Assert.Equal("Icons/Fireball", Sprite(icon));
+        Assert.Equal("Icons/Fireball", Game.Sprite(icon));
         Use(0, -1);
         EngineHost.RunSeconds(2);
         Assert.Null(Cell(3, 3));
         Assert.Null(Cell(7, 3));
         Assert.Equal(EPropType.BasicSkill, props.CurProp);
-        Assert.Equal("Icons/Tongue", Sprite(icon));
+        Assert.Equal("Icons/Tongue", Game.Sprite(icon));
 
-        Steps(1, 0, 2); // the MagicBall at (2,5): the stone below becomes a diamond
+        Game.Tap(1, 0, 2); // the MagicBall at (2,5): the stone below becomes a diamond
         Use(0, -1);
         EngineHost.RunSeconds(0.5f);
         Assert.Equal("Diamond", Cell(3, 5));
 
-        Steps(1, 0, 2); // the Bomb at (2,7): the stone below is blown up
+        Game.Tap(1, 0, 2); // the Bomb at (2,7): the stone below is blown up
         Use(0, -1);
         EngineHost.RunSeconds(0.5f);
         Assert.Null(Cell(3, 7));
 
-        Steps(1, 0, 2); // the Bullet at (2,9): down the air shaft, back up into the hero
+        Game.Tap(1, 0, 2); // the Bullet at (2,9): down the air shaft, back up into the hero
         Use(0, -1);
         Assert.Equal(EPropType.BasicSkill, props.CurProp);
         Assert.True(EngineHost.RunUntil(() => props.CurProp == EPropType.Bullet, 4));
@@ -109,17 +98,17 @@ public class LevelPiecesTests
     {
         Game.EnterLevel(2);
         HeroManager hero = HeroManager.GetInstance();
-        Steps(1, 0, 10); // the Shield at (2,11)
+        Game.Tap(1, 0, 10); // the Shield at (2,11)
         Assert.True(hero.GetIsOpenShield());
         Assert.True(Effect("BuffShield"));
         EngineHost.RunSeconds(10);
         Assert.False(hero.GetIsOpenShield());
         Assert.False(Effect("BuffShield"));
 
-        Steps(1, 0, 2); // AddSpeed at (2,13)
+        Game.Tap(1, 0, 2); // AddSpeed at (2,13)
         Assert.Equal(5f, Game.Hero.m_Speed);
         Assert.True(Effect("BuffAddSpeed"));
-        Steps(1, 0, 2); // SlowSpeed at (2,15) takes its place
+        Game.Tap(1, 0, 2); // SlowSpeed at (2,15) takes its place
         Assert.Equal(1f, Game.Hero.m_Speed);
         Assert.False(Effect("BuffAddSpeed"));
         Assert.True(Effect("BuffSlowSpeed"));
@@ -133,12 +122,12 @@ public class LevelPiecesTests
     {
         Game.EnterLevel(2);
         Animator web = Object.FindObjectOfType<SpiderWeb>().transform.GetChild(0).GetComponent<Animator>();
-        Steps(0, -1, 8);
-        Steps(1, 0, 15);
+        Game.Tap(0, -1, 8);
+        Game.Tap(1, 0, 15);
         Assert.Equal("Close", web.lastTrigger);
-        Steps(0, -1, 2); // onto the guide card at (12,16)
+        Game.Tap(0, -1, 2); // onto the guide card at (12,16)
         const string Card = "Canvas/WidgetGuideCardPanel/", Timer = Game.Hud + "TimerShow/TimerText";
-        Assert.Equal("GuideCardImage/Guide2_1", Sprite(EngineHost.Find(Card + "Card").transform));
+        Assert.Equal("GuideCardImage/Guide2_1", Game.Sprite(Card + "Card"));
         Assert.Equal(1, SaveManager.GetInstance().GetGuideCardId()); // "2_1"
         Assert.False(Game.Active(Joystick));
         string time = Game.Text(Timer);
@@ -161,9 +150,9 @@ public class LevelPiecesTests
         const string Album = "Canvas/HaveBeenCollectedGuideCardPanel/";
         Assert.True(EngineHost.Click(Game.Hud + "GuideCardPanelBtn/GuideCards"));
         Assert.Equal("2/2", Game.Text(Album + "Paging"));
-        Assert.Equal("GuideCardImage/Guide2_1", Sprite(EngineHost.Find(Album + "GuideCard").transform));
+        Assert.Equal("GuideCardImage/Guide2_1", Game.Sprite(Album + "GuideCard"));
         Assert.True(EngineHost.Click(Album + "LeftButton"));
         Assert.Equal("1/2", Game.Text(Album + "Paging"));
-        Assert.Equal("GuideCardImage/Guide1_1", Sprite(EngineHost.Find(Album + "GuideCard").transform));
+        Assert.Equal("GuideCardImage/Guide1_1", Game.Sprite(Album + "GuideCard"));
     }
 }

@@ -12,11 +12,6 @@ public class LevelPlayTests
 
     static GameObject Cell(int row, int col) { return LevelManager.GetInstance().m_Maps[row, col]; }
 
-    static void Tap(float x, float y, int times = 1)
-    {
-        for (int i = 0; i < times; i++) Game.Step(x, y);
-    }
-
     static void AssertHeroAt(int row, int col)
     {
         Assert.Equal((row, col), (Game.Hero.m_X, Game.Hero.m_Y));
@@ -64,24 +59,24 @@ public class LevelPlayTests
         AssertHeroAt(4, 1);
         Assert.True(soil == null);
 
-        Tap(-1, 0);
+        Game.Tap(-1, 0);
         AssertHeroAt(4, 1);
-        Tap(0, -1, 6);
-        Tap(1, 0, 2);
-        Tap(0, -1);
+        Game.Tap(0, -1, 6);
+        Game.Tap(1, 0, 2);
+        Game.Tap(0, -1);
         AssertHeroAt(10, 3);
-        Tap(-1, 0, 2);
-        Tap(0, -1, 2);
-        Tap(1, 0, 2);
-        Tap(0, 1);
+        Game.Tap(-1, 0, 2);
+        Game.Tap(0, -1, 2);
+        Game.Tap(1, 0, 2);
+        Game.Tap(0, 1);
         AssertHeroAt(12, 3);
 
-        Tap(1, 0);
-        Tap(0, -1, 7);
-        Tap(-1, 0);
+        Game.Tap(1, 0);
+        Game.Tap(0, -1, 7);
+        Game.Tap(-1, 0);
         AssertHeroAt(19, 3);
-        Tap(0, 1);
-        Tap(-1, 0);
+        Game.Tap(0, 1);
+        Game.Tap(-1, 0);
         AssertHeroAt(20, 4);
     }
 
@@ -91,14 +86,14 @@ public class LevelPlayTests
         Game.EnterLevel(1);
         Collider2D portal = EngineHost.Find("LocalManager/Portal(Clone)").GetComponent<Collider2D>();
 
-        Tap(1, 0, 3);
+        Game.Tap(1, 0, 3);
         AssertHeroAt(3, 6);
         Assert.Equal("0/3", Game.Text(Count));
         Assert.Contains(GameObject.FindGameObjectsWithTag("AddDiamond"), d => d.activeInHierarchy);
         Assert.True(EngineHost.RunUntil(() => Game.Text(Count) == "1/3", 1.5f));
         Assert.False(portal.enabled);
 
-        Tap(1, 0, 2);
+        Game.Tap(1, 0, 2);
         Assert.True(EngineHost.RunUntil(() => Game.Text(Count) == "3/3", 1.5f));
         Assert.True(portal.enabled);
     }
@@ -115,16 +110,16 @@ public class LevelPlayTests
         Assert.Null(Cell(9, 17));
         Assert.Equal("Diamond", Cell(11, 17).tag);
 
-        Tap(0, -1, 8);
+        Game.Tap(0, -1, 8);
         GameObject stone = Cell(11, 3);
-        Tap(1, 0, 2);
+        Game.Tap(1, 0, 2);
         AssertHeroAt(11, 3);
         Assert.Same(stone, Cell(11, 4));
         Assert.Equal(LevelManager.GetInstance().v3[11, 4], stone.transform.position);
 
         // Under the resting stone the hero is safe; stepping down out of its way lets it fall on him.
-        Tap(0, -1);
-        Tap(1, 0);
+        Game.Tap(0, -1);
+        Game.Tap(1, 0);
         EngineHost.RunSeconds(1);
         AssertHeroAt(12, 4);
         Game.Step(0, -1, 0.1f);
@@ -132,15 +127,15 @@ public class LevelPlayTests
         Assert.Equal(EHeroDiaType.Dia, HeroManager.GetInstance().m_HeroDiaType);
 
         Game.EnterLevel(2);
-        Tap(0, -1, 11);
-        Tap(1, 0, 10);
+        Game.Tap(0, -1, 11);
+        Game.Tap(1, 0, 10);
         AssertHeroAt(13, 10);
-        Tap(0, 1);
-        Tap(1, 0);
-        Tap(0, -1);
+        Game.Tap(0, 1);
+        Game.Tap(1, 0);
+        Game.Tap(0, -1);
         AssertHeroAt(12, 11);
         stone = Cell(11, 11);
-        Tap(-1, 0);
+        Game.Tap(-1, 0);
         EngineHost.RunSeconds(1);
         Assert.True(stone == null);
         Assert.True(Cell(12, 11) == null);
@@ -175,7 +170,7 @@ public class LevelPlayTests
         }
         // The lose panel for a time-out: no death image, the cause reported, and its return button.
         Assert.True(Game.Active("Canvas/WidgetLoseUI/LosePanel"));
-        Assert.Null(EngineHost.Find("Canvas/WidgetLoseUI/LosePanel/ShadeBg").GetComponent<UnityEngine.UI.Image>().overrideSprite);
+        Assert.Null(Game.Sprite("Canvas/WidgetLoseUI/LosePanel/ShadeBg"));
         Assert.Equal("TDGAMission.OnFailed(关卡1, 时间到了)", TalkingDataGA.Calls.Last());
         Assert.True(EngineHost.Click("Canvas/WidgetLoseUI/LosePanel/ReturnMainButton/Return"));
         EngineHost.Step(2);

@@ -21,12 +21,6 @@ public class MainSceneTests
 
     static T Get<T>(string path) { return EngineHost.Find(path).GetComponent<T>(); }
 
-    static string Sprite(string path)
-    {
-        Sprite s = Get<Image>(path).overrideSprite;
-        return s == null ? null : s.name;
-    }
-
     static string Unique(string prefix) { return prefix + Guid.NewGuid().ToString("N").Substring(0, 8); }
 
     // Sends one request as this account straight to the server stand-in, as another device would.
@@ -72,9 +66,9 @@ public class MainSceneTests
         Login(account);
 
         Assert.Equal(new[] { "1", "2", "3" }, EngineHost.Texts().Where(t => t.Key.StartsWith(Levels)).Select(t => t.Value));
-        Assert.Equal("Icons/LightStar", Sprite(Levels + "0/Level/Star_C"));
-        Assert.Equal("Icons/LightStar", Sprite(Levels + "1/Level/Star_A"));
-        Assert.Null(Sprite(Levels + "1/Level/Star_B"));
+        Assert.Equal("Icons/LightStar", Game.Sprite(Levels + "0/Level/Star_C"));
+        Assert.Equal("Icons/LightStar", Game.Sprite(Levels + "1/Level/Star_A"));
+        Assert.Null(Game.Sprite(Levels + "1/Level/Star_B"));
         Assert.Equal(1f, Get<Scrollbar>("Canvas/WidgetLevelMenuPanel/Scrollbar").value);
 
         Assert.True(EngineHost.Click(Levels + "1/Level/BgLast"));
@@ -100,12 +94,12 @@ public class MainSceneTests
 
         Click(Levels + "49/Level/BgLast");
         Assert.True(Game.Active(Prompt + "DiamondNum"));
-        Assert.Equal("PromptImage/Num130", Sprite(Prompt + "DiamondNum"));
+        Assert.Equal("PromptImage/Num130", Game.Sprite(Prompt + "DiamondNum"));
         Click(Prompt + "CloseBtn");
         Assert.False(Game.Active(Prompt + "DiamondNum"));
 
         Click(Levels + "79/Level/BgLast");
-        Assert.Equal("PromptImage/Num190", Sprite(Prompt + "DiamondNum"));
+        Assert.Equal("PromptImage/Num190", Game.Sprite(Prompt + "DiamondNum"));
         Assert.Equal("MainScene", EngineHost.ActiveScene);
     }
 
