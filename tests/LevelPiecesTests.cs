@@ -115,6 +115,15 @@ public class LevelPiecesTests
         EngineHost.RunSeconds(10);
         Assert.Equal(3f, Game.Hero.m_Speed);
         Assert.False(Effect("BuffSlowSpeed"));
+
+        Game.EnterLevel(96); // the last level, laid out as level 3
+        Game.Tap(0, -1, 15); // past the Shield at (13,1), which runs out
+        Game.Tap(1, 0, 4);
+        EngineHost.RunSeconds(10);
+        Game.Tap(0, -1); // the random buff at (19,5)
+        string buff = BuffManager.GetInstance().CurBuff;
+        Assert.Contains(buff, new[] { "AddSpeed", "SlowSpeed", "Shield", "Rage", "Reverse" });
+        Assert.True(Effect("Buff" + buff));
     }
 
     [Fact]

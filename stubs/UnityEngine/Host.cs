@@ -24,7 +24,7 @@ namespace UnityEngine
         public static string ActiveScene { get { return EngineLoop.activeScene; } }
         public static bool QuitRequested { get { return EngineLoop.quitRequested; } }
 
-        // Resets the engine (objects, coroutines, pending loads, time, input, Application settings, the random seed),
+        // Resets the engine (objects, coroutines, pending loads, time, input, Application settings, a new random seed),
         // reads the manifest and PlayerPrefs, and builds the first scene. Defaults: <app folder>/Resources and
         // $RALTERIX_DATA, else ~/.ralterix.
         public static void Start(string resourcesDir = null, string dataDir = null)

@@ -67,8 +67,9 @@ namespace UnityEngine
 
     public static class Random
     {
-        static System.Random s_Rng = new System.Random(0);
-        internal static void Reset() { s_Rng = new System.Random(0); }
+        static System.Random s_Rng = new System.Random();
+        // As in Unity, every run is seeded anew.
+        internal static void Reset() { s_Rng = new System.Random(); }
         // The upper bound is exclusive.
         public static int Range(int min, int max) { return max <= min ? min : s_Rng.Next(min, max); }
     }
