@@ -20,6 +20,7 @@ static class Game
     public const string Play = "Canvas/WidgetLoginSceneBtnPanel/Play/PlayerGame";
     public const string TopBar = "Canvas/WidgetCommonButtonPanel/";
     public const string Hud = "Canvas/LevelCommonDataPanael/";
+    public const string Level1 = "Canvas/WidgetLevelMenuPanel/ScrollView/Mask/LevelGroup/0/Level/";
 
     public static readonly Server Server = new Server();
     static int s_Account;
@@ -57,7 +58,7 @@ static class Game
         for (int i = 2; i <= level; i++)
             UserManager.GetInstance().SetLevelInfoData(i.ToString(), 0);
         if (level == 1)
-            Assert.True(EngineHost.Click("Canvas/WidgetLevelMenuPanel/ScrollView/Mask/LevelGroup/0/Level/BgLast"));
+            Assert.True(EngineHost.Click(Level1 + "BgLast"));
         else
         {
             UserManager.GetInstance().SetOnClickLevl(level);

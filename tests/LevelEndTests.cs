@@ -10,7 +10,6 @@ using Xunit;
 public class LevelEndTests
 {
     const string Results = "Canvas/WidgetSettlementUI/";
-    const string Level1 = "Canvas/WidgetLevelMenuPanel/ScrollView/Mask/LevelGroup/0/Level/";
     const string Lose = "Canvas/WidgetLoseUI/LosePanel";
     const string Pause = "Canvas/WidgetSoundSetLevelPanel(Clone)/SetPanel/ButtonGroup/";
     const string Buy = "Canvas/WidgetBuyPropTipsPanel/BgPanel";
@@ -68,10 +67,10 @@ public class LevelEndTests
         Assert.True(EngineHost.RunUntil(() => EngineHost.ActiveScene == "MainScene" && Game.Text(Game.TopBar + "StarNumTxt") != null, 5));
         EngineHost.Step(2);
         Assert.Equal("3/288", Game.Text(Game.TopBar + "StarNumTxt"));
-        Assert.Equal("Icons/LightStar", Game.Sprite(Level1 + "Star_C"));
+        Assert.Equal("Icons/LightStar", Game.Sprite(Game.Level1 + "Star_C"));
         Assert.Equal("2", Game.Text("Canvas/WidgetLevelMenuPanel/ScrollView/Mask/LevelGroup/1/Level/Level"));
 
-        Reenter(Level1 + "BgLast");
+        Reenter(Game.Level1 + "BgLast");
         WinLevel1();
         Reenter(Results + "NextButton/NextBtn");
         Assert.Equal("2", Game.Text(Game.Hud + "CurLevel/LevelNum"));
@@ -171,7 +170,7 @@ public class LevelEndTests
         Game.Login();
         Assert.True(EngineHost.Click(Game.TopBar + "ShareButton/Share"));
         Assert.True(EngineHost.Click(Game.TopBar + "ShareButton/Share"));
-        Reenter(Level1 + "BgLast");
+        Reenter(Game.Level1 + "BgLast");
 
         Assert.True(EngineHost.Click(Game.Hud + "AddTimeBtn/AddTime"));
         EngineHost.Step(2);

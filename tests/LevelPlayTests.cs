@@ -22,7 +22,7 @@ public class LevelPlayTests
     public void ALevelStartsWithItsManagersAndTheHeroMovesOnlyOnceTheCameraHasGlidedToHim()
     {
         Game.Login();
-        Assert.True(EngineHost.Click("Canvas/WidgetLevelMenuPanel/ScrollView/Mask/LevelGroup/0/Level/BgLast"));
+        Assert.True(EngineHost.Click(Game.Level1 + "BgLast"));
         Assert.True(EngineHost.RunUntil(() => Game.Hero != null, 10));
         GameObject root = EngineHost.Find("LocalManager");
         foreach (Type t in new[] { typeof(LevelManager), typeof(HeroManager), typeof(TimerManager), typeof(PoolManager),
