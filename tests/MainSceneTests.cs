@@ -237,9 +237,10 @@ public class MainSceneTests
         try
         {
             ShareSDK.NextResult = ResponseState.Success;
+            // Tapped in the same frame as the ranking button: each request reads its own answer.
+            Assert.True(EngineHost.Click(Game.TopBar + "RankingListButton/RankingListBtn"));
             Click(Game.TopBar + "ShareButton/Share");
             Assert.Equal("60", Game.Text(Game.TopBar + "GoldNumTxt"));
-            Click(Game.TopBar + "RankingListButton/RankingListBtn");
             Click(Ranking + "ShareButton/ShareBtn");
             Assert.EndsWith("ranking.jpg", (string)ShareSDK.Shared.Last().fields["imageUrl"]);
             Assert.Equal("120", Game.Text(Game.TopBar + "GoldNumTxt"));

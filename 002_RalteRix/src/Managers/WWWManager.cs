@@ -14,7 +14,6 @@ namespace RalteRix.Managers
     /// </summary>
     public class WWWManager : SingletonTemplate<WWWManager>
     {
-        private WWW www;
         private SaveManager m_SaveManager;
         private UserManager m_UserManager;
         private static string s_Gateway = Environment.GetEnvironmentVariable("RALTERIX_GATEWAY");
@@ -113,7 +112,7 @@ namespace RalteRix.Managers
         /// <returns></returns>
         private IEnumerator RequestLogined(string url)
         {
-            www = new WWW(url);
+            WWW www = new WWW(url);
             while (!www.isDone)
             {
                 yield return new WaitForEndOfFrame();
@@ -190,7 +189,7 @@ namespace RalteRix.Managers
 
         private IEnumerator RequestGetOrderId(string url)
         {
-            www = new WWW(url);
+            WWW www = new WWW(url);
             while (!www.isDone)
             {
                 yield return new WaitForEndOfFrame();
@@ -241,7 +240,7 @@ namespace RalteRix.Managers
 
         private IEnumerator RequestRefreshGold(string url)
         {
-            www = new WWW(url);
+            WWW www = new WWW(url);
             while (!www.isDone)
             {
                 yield return new WaitForEndOfFrame();
@@ -298,7 +297,7 @@ namespace RalteRix.Managers
         private IEnumerator ChangeUserNameData(string newname)
         {
             string url = CHANGEUSERNAMEURL + WWW.EscapeURL(newname) + "&sid=" + m_Sid + "&uid=" + m_Uid;
-            www = new WWW(url);
+            WWW www = new WWW(url);
             while (!www.isDone)
             {
                 Debug.Log("请求数据中。。。。。");
@@ -349,7 +348,7 @@ namespace RalteRix.Managers
         private IEnumerator RankingListData()
         {
             string url = RANKINGDATAURL + m_Sid + "&uid=" + m_Uid;
-            www = new WWW(url);
+            WWW www = new WWW(url);
             while (!www.isDone)
             {
                 yield return new WaitForEndOfFrame();
@@ -410,7 +409,7 @@ namespace RalteRix.Managers
 
         private IEnumerator UpLoadData(string url)
         {
-            www = new WWW(url);
+            WWW www = new WWW(url);
             while (!www.isDone)
             {
                 yield return new WaitForEndOfFrame();
@@ -458,7 +457,7 @@ namespace RalteRix.Managers
         /// <returns></returns>
         private IEnumerator ExpenditureGoldData(string url)
         {
-            www = new WWW(url);
+            WWW www = new WWW(url);
 
             while (!www.isDone)
             {
@@ -505,7 +504,7 @@ namespace RalteRix.Managers
         {
 
 
-            www = new WWW(url);
+            WWW www = new WWW(url);
 
             while (!www.isDone)
             {
