@@ -38,6 +38,7 @@ static class Game
     {
         YiJieSdk.Account = account ?? "player" + ++s_Account + "-" + Guid.NewGuid().ToString("N").Substring(0, 6);
         YiJieSdk.PayAnswer = false;
+        Server.Down = false;
         EngineHost.Start(null, dataDir ?? Directory.CreateTempSubdirectory("ralterix").FullName);
         Assert.True(EngineHost.RunUntil(() => EngineHost.Find(Play) != null, 5));
         EngineHost.Step(2);

@@ -95,6 +95,12 @@ public class LevelEndTests
         Assert.True(EngineHost.Click(Error + "/ReturnBtn"));
         EngineHost.Step(2);
         Assert.Equal("LoginScene", EngineHost.ActiveScene);
+
+        // The server can't be reached when the result goes up.
+        Game.EnterLevel(1);
+        Game.Server.Down = true;
+        WinLevel1();
+        Assert.True(Game.Active(Error));
     }
 
     [Fact]
@@ -201,6 +207,13 @@ public class LevelEndTests
         Assert.True(EngineHost.Click(Buy + "/OkBtn"));
         EngineHost.RunSeconds(1);
         Assert.Equal(left, TimeLeft());
+        // No answer at all, the server out of reach: the same, and OK can be pressed again.
+        Game.Server.Down = true;
+        Assert.True(EngineHost.Click(Buy + "/OkBtn"));
+        EngineHost.RunSeconds(1);
+        Game.Server.Down = false;
+        Assert.Equal(left, TimeLeft());
+        Assert.True(EngineHost.Find(Buy + "/OkBtn").GetComponent<Button>().interactable);
         Assert.True(Game.Active(Game.Hud + "AddTimeBtn/AddTime") && Game.Active(Buy) && EngineHost.Click(Buy + "/NoBtn"));
         EngineHost.RunSeconds(1.5f);
         Assert.True(TimeLeft() < left);

@@ -219,6 +219,40 @@ public class MainSceneTests
     }
 
     [Fact]
+    public void WithTheServerOutOfReachEachRequestGivesUpAndItsControlWorksAgain()
+    {
+        Game.Boot();
+        Game.Server.Down = true;
+        Assert.True(EngineHost.Click(Game.Play));
+        EngineHost.RunSeconds(0.3f);
+        Game.Server.Down = false;
+        Assert.True(EngineHost.Click(Game.Play));
+        Assert.True(EngineHost.RunUntil(() => Game.Text(Game.TopBar + "StarNumTxt") != null, 5));
+        EngineHost.RunSeconds(0.3f);
+
+        Game.Server.Down = true;
+        const string button = Game.TopBar + "RankingListButton/RankingListBtn";
+        Click(button);
+        Assert.True(Get<Button>(button).interactable);
+        Assert.Null(EngineHost.Find(Ranking.TrimEnd('/')));
+
+        Click(Shop + "BuyGoldButton_A/BuyGoldBtn_A");
+        Assert.True(Get<Button>(Shop + "BuyGoldButton_A/BuyGoldBtn_A").interactable);
+        bool? refreshed = null;
+        WWWManager.GetInstance().OnAddGoldWinCallBack += r => refreshed = r;
+        WWWManager.GetInstance().RequestRefreshGoldCallBack();
+        EngineHost.Step(2);
+        Assert.False(refreshed);
+
+        Click(Game.TopBar + "SetSoundButton/SetButton");
+        Assert.True(EngineHost.TypeText(Set + "InputField", Unique("Off")));
+        EngineHost.RunSeconds(0.3f);
+        Assert.True(Get<InputField>(Set + "InputField").interactable);
+        Assert.Equal(YiJie.YiJieSdk.Account, Get<InputField>(Set + "InputField").text);
+        Assert.True(Game.Active("Canvas/ErrorInfo(Clone)/1"));
+    }
+
+    [Fact]
     public void OfflineTheShopOpensWWWErrorPanelWhoseButtonGoesBackToLogin()
     {
         Login();

@@ -32,6 +32,8 @@ namespace GameServer
 
         readonly Dictionary<string, Player> m_Players = new Dictionary<string, Player>();
         public int Port { get; private set; }
+        /// <summary>While set, every request is dropped unanswered, as when the server can't be reached.</summary>
+        public bool Down { get; set; }
 
         /// <summary>Listens on 127.0.0.1 (port 0 picks a free one) and returns the base URL, e.g. "http://127.0.0.1:9100".</summary>
         public string Start(int port)
@@ -56,6 +58,8 @@ namespace GameServer
         {
             using (c)
             {
+                if (Down)
+                    return;
                 NetworkStream s = c.GetStream();
                 StreamReader r = new StreamReader(s, Encoding.ASCII);
                 string[] line = ((await r.ReadLineAsync()) ?? "").Split(' ');

@@ -171,6 +171,10 @@ namespace RalteRix.Managers
             else
             {
                 Debug.Log("www请求错误");
+                if (OnLoginedCallBack != null)
+                {
+                    OnLoginedCallBack(false);
+                }
             }
 
         }
@@ -225,6 +229,10 @@ namespace RalteRix.Managers
             else
             {
                 Debug.Log("www请求错误");
+                if (OnGetOrderIdCallBack != null)
+                {
+                    OnGetOrderIdCallBack(null);
+                }
             }
         }
 
@@ -248,8 +256,11 @@ namespace RalteRix.Managers
             yield return www;
             Debug.Log(www.text);
 
-            if (www == null)
+            if (www.error != null)
+            {
+                Payfailure();
                 yield break;
+            }
 
             JsonData jd = JsonMapper.ToObject(www.text);
 
@@ -334,6 +345,10 @@ namespace RalteRix.Managers
             else
             {
                 Debug.Log("改名字www接口错误");
+                if (OnChangeUserNameSucceed != null)
+                {
+                    OnChangeUserNameSucceed(www.error);
+                }
             }
         }
 
@@ -395,6 +410,10 @@ namespace RalteRix.Managers
             else
             {
                 Debug.Log("排行榜www错误");
+                if (OnRankingWinCallBack != null)
+                {
+                    OnRankingWinCallBack(false);
+                }
             }
         }
         /// <summary>
@@ -418,6 +437,10 @@ namespace RalteRix.Managers
             if (www.error != null)
             {
                 Debug.Log("结算www出错" + www.error);
+                if (OnSettlementEndCallBack != null)
+                {
+                    OnSettlementEndCallBack(false);
+                }
                 yield break;
             }
             Debug.Log(www.text);
@@ -466,8 +489,14 @@ namespace RalteRix.Managers
             yield return www;
 
             Debug.Log(www.text);
-            if (www == null)
+            if (www.error != null)
+            {
+                if (OnSpendGoldEndLoseCallBack != null)
+                {
+                    OnSpendGoldEndLoseCallBack(false);
+                }
                 yield break;
+            }
 
             JsonData jd = JsonMapper.ToObject(www.text);
 
@@ -512,7 +541,7 @@ namespace RalteRix.Managers
             }
             yield return www;
 
-            if (www == null)
+            if (www.error != null)
             {
                 yield break;
             }
