@@ -60,7 +60,7 @@ public class LevelEndTests
         // A slower run, no better in stars: nothing is stored or uploaded, the buttons show at once.
         EngineHost.RunSeconds(2);
         WinLevel1();
-        Assert.Equal(1210, user.m_CurLevelInfo.m_levelIntegral);
+        Assert.Equal(910, user.m_CurLevelInfo.m_levelIntegral);
         Assert.True(Game.Active(Results + "NextButton/NextBtn"));
 
         Assert.True(EngineHost.Click(Results + "ReturnMainButton/ReturnBtn"));

@@ -18,7 +18,7 @@ namespace RalteRix.UI
     public class WidgetSettlementUI : BaseUI
     {
         /// <summary>
-        /// Bonus per star that is added on top of the total when the result is saved locally.
+        /// Bonus per star, added to the total as each star lights up.
         /// </summary>
         private const int StarScore = 100;
 
@@ -193,7 +193,7 @@ namespace RalteRix.UI
             yield return new WaitForSeconds(0.2f);
             GameObject AddScoreEffect = UnityEngine.Object.Instantiate(Resources.Load("Effects/StarEffect")) as GameObject;
             AddScoreEffect.transform.position = this.m_Point.position;
-            this.m_TotalScore += 100f;
+            this.m_TotalScore += StarScore;
             this.m_Total.text = this.m_TotalScore.ToString();
             yield return new WaitForSeconds(0.1f);
         }
@@ -209,9 +209,9 @@ namespace RalteRix.UI
             }
             else if (this.m_StarNum > this.m_UserManager.m_CurLevelInfo.m_LevelStar)
             {
-                // m_TotalScore already holds 100 per star from AddScore. For example, a shown 1345
-                // with 3 stars saves 1645.
-                this.m_UserManager.UpdateLevelInfoByLevelId(this.m_StarNum, ((int) this.m_TotalScore) + (StarScore * this.m_StarNum));
+                // m_TotalScore already holds 100 per star from AddScore, so the shown total is saved
+                // and uploaded as it is.
+                this.m_UserManager.UpdateLevelInfoByLevelId(this.m_StarNum, (int) this.m_TotalScore);
                 string str = this.m_DataUpLoad.GetString(this.m_TotalScore.ToString(), this.m_UserManager.m_CurLevel.ToString(), this.m_StarNum.ToString());
                 this.m_WWWManager.RequestUpLoadData(this.m_UserManager.m_CurLevel, this.m_StarNum, this.m_TotalScore.ToString(), str);
             }
