@@ -136,6 +136,7 @@ public class MainSceneTests
         Assert.Equal("9999", Game.Text(Ranking + "UserRankingInfo/0"));
         Assert.Equal(YiJie.YiJieSdk.Account, Game.Text(Ranking + "UserRankingInfo/1"));
         Assert.Equal(first, RankedNames()[0]);
+        Assert.Equal(RankedNames().Length * 70f, Get<RectTransform>(Rows.TrimEnd('/')).sizeDelta.y);
 
         Click(Ranking + "ReturnMainButton/ReturnButton");
         Cleared(second, 950000000, 3);
@@ -143,6 +144,7 @@ public class MainSceneTests
         string[] names = RankedNames();
         Assert.Equal(new[] { second, first }, names.Take(2));
         Assert.Equal(UserManager.GetInstance().GetRankingCount(), names.Length);
+        Assert.Equal(names.Length * 70f, Get<RectTransform>(Rows.TrimEnd('/')).sizeDelta.y);
     }
 
     [Fact]

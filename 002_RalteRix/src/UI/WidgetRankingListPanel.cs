@@ -80,10 +80,10 @@ namespace RalteRix.UI
 				// SetUp stores the values before the component's Start runs, and Start then writes
 				// them into the texts.
 				m_RankingItem.AddComponent<ShowRankingList>().SetUp(r.UserId,r.UserName,r.MaxLevel,r.Points);
-				// The content height only grows once i rows reach the original height. For
-				// example, with 700 high and rows 70 apart, i=10 sets 700 and i=11 sets 770.
-				if(m_RankingDataSize.y <= i*m_RankingItemHeight){
-					m_RankingData.GetComponent<RectTransform>().sizeDelta=new Vector2(m_RankingDataSize.x,i*m_RankingItemHeight);
+				// The content height only grows once the i+1 rows reach the original height. For
+				// example, with 700 high and rows 70 apart, i=9 sets 700 and i=10 sets 770.
+				if(m_RankingDataSize.y <= (i+1)*m_RankingItemHeight){
+					m_RankingData.GetComponent<RectTransform>().sizeDelta=new Vector2(m_RankingDataSize.x,(i+1)*m_RankingItemHeight);
 				}
 			}
 			m_RankingItem=null;
@@ -111,9 +111,9 @@ namespace RalteRix.UI
 					m_RankingItem.SetActive(true);
 					m_RankingItem.AddComponent<ShowRankingList>().SetUp(r.UserId,r.UserName,r.MaxLevel,r.Points);
 				}
-				if(m_RankingDataSize.y <= i*m_RankingItemHeight){
+				if(m_RankingDataSize.y <= (i+1)*m_RankingItemHeight){
 					//重新初始化面板的大小
-					m_RankingData.GetComponent<RectTransform>().sizeDelta=new Vector2(m_RankingDataSize.x,i*m_RankingItemHeight);
+					m_RankingData.GetComponent<RectTransform>().sizeDelta=new Vector2(m_RankingDataSize.x,(i+1)*m_RankingItemHeight);
 				}
 			}
 			m_RankingItem=null;
