@@ -109,11 +109,15 @@ public class LevelEndTests
         // Map 3: Rage is picked up and runs out, then the diamond bat reaches the hero.
         Game.EnterLevel(3);
         int calls = TalkingDataGA.Calls.Count;
+        AudioSource music = GameObject.Find("GlobalManager").GetComponent<AudioSource>();
+        float volume = music.volume;
         Game.Step(1, 0);
         Game.Step(1, 0);
         EngineHost.RunSeconds(11);
         Game.Step(1, 0);
         Assert.True(EngineHost.RunUntil(() => Game.Hero == null, 6));
+        Assert.Equal(volume / 2, music.volume);
+        AudioManager.GetInstance().SetBgSoundVolumeHalve(); // a second halving while the first holds
         EngineHost.RunSeconds(1);
         Assert.False(Game.Active(Lose));
         EngineHost.RunSeconds(1);
@@ -123,6 +127,7 @@ public class LevelEndTests
         int left = TimeLeft();
         EngineHost.RunSeconds(2);
         Assert.Equal(left, TimeLeft());
+        Assert.Equal(volume, music.volume);
 
         Assert.True(EngineHost.Click(Lose + "/ShardButton/ShardBtn"));
         EngineHost.Step(2);

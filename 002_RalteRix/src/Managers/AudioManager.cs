@@ -21,6 +21,7 @@ namespace RalteRix.Managers
 			AudioSource m_StoneSoundsB;
 			float m_SourceEffectValue;
 			bool m_isMusicOpen;
+			bool m_IsBgVolumeHalve;
 			/// <summary>
 			/// Runs in Start, so background calls before Start would find m_BgAudioSource still
 			/// null.
@@ -226,12 +227,12 @@ namespace RalteRix.Managers
 			}
 
 			/// <summary>
-			/// Skips when the volume is already 0; otherwise halves it for 3 seconds, for example
-			/// 0.8 becomes 0.4 and then returns to 0.8.
+			/// Skips when the volume is already 0 or already halved; otherwise halves it for 3
+			/// seconds, for example 0.8 becomes 0.4 and then returns to 0.8.
 			/// </summary>
 			public void SetBgSoundVolumeHalve()
 			{
-				if (m_BgAudioSource.volume == 0)
+				if (m_BgAudioSource.volume == 0 || m_IsBgVolumeHalve)
 				{
 					return;
 				}
@@ -239,9 +240,11 @@ namespace RalteRix.Managers
 			}
 			IEnumerator RegainBgSoundVolumehalve(float volume)
 			{
+				m_IsBgVolumeHalve = true;
 				m_BgAudioSource.volume = (volume) * 0.5f;
 				yield return new WaitForSeconds(3f);
 				m_BgAudioSource.volume = volume;
+				m_IsBgVolumeHalve = false;
 			}
 		}
 }
