@@ -111,6 +111,7 @@ namespace RalteRix.Managers
                 {
                     m_Singletonreleaselist[i].Invoke();
                 }
+                m_Singletonreleaselist.Clear();
             }
         }
 

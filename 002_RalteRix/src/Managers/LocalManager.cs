@@ -16,7 +16,8 @@ namespace RalteRix.Managers
         private static GameObject s_GameRoot;
 
         /// <summary>
-        /// Static list, so entries stay across level loads unless they are cleared.
+        /// Static list, so entries stay across level loads unless they are cleared; each release
+        /// empties it.
         /// </summary>
         private static IList<Action> m_Singletonreleaselist = new List<Action>();
 
@@ -64,11 +65,12 @@ namespace RalteRix.Managers
         /// <returns></returns>
         public static T GetSingleton<T>() where T : SingletonTemplate<T>
         {
-            // If T is missing, this returns null even though the add runs.
+            // A missing T is added first, then returned.
             T t = s_GameRoot.GetComponent<T>();
             if (t == null)
             {
                 AddSingletonManagerLevel<T>();
+                t = s_GameRoot.GetComponent<T>();
             }
             return t;
         }
@@ -83,6 +85,7 @@ namespace RalteRix.Managers
                 {
                     m_Singletonreleaselist[i].Invoke();
                 }
+                m_Singletonreleaselist.Clear();
             }
             Destroy(gameObject);
             Debug.Log("卸载单例");
