@@ -153,7 +153,20 @@ namespace UnityEngine
             bool now = g.activeInHierarchy;
             if (now == was) return;
             if (now) Awaken(g);
-            else StopCoroutines(c => !c.owner.go.activeInHierarchy);
+            else
+            {
+                StopCoroutines(c => !c.owner.go.activeInHierarchy);
+                Disable(g);
+            }
+        }
+
+        // OnDisable on every woken, enabled script below g that has just left the active hierarchy.
+        static void Disable(GameObject g)
+        {
+            foreach (Component c in g.components.ToArray())
+                if (c is MonoBehaviour mb && mb.awoken && mb.enabled) Call(mb, "OnDisable");
+            foreach (Transform t in g.transform.children.ToArray())
+                if (t.go.active) Disable(t.go);
         }
 
         // ---- the frame ----

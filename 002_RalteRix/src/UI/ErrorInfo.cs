@@ -59,5 +59,13 @@ namespace RalteRix.UI
             m_bools = true;
             gameObject.SetActive(false);
         }
+
+        /// <summary>
+        /// Deactivating the panel or a parent stops Hidepanel, so the flag is reset here too.
+        /// </summary>
+        void OnDisable()
+        {
+            m_bools = true;
+        }
     }
 }
