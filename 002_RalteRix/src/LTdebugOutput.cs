@@ -85,6 +85,11 @@ public class LTdebugOutput : MonoBehaviour
         }
     }
 
+    void OnDestroy()
+    {
+        Debug.RedirectOutPut -= Debug_RedirectOutPut;
+    }
+
     public void CloseLog()
     {
         CloseSB();

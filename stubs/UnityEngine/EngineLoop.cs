@@ -11,6 +11,7 @@ namespace UnityEngine
     public sealed class Coroutine : YieldInstruction
     {
         internal MonoBehaviour owner;
+        internal string name;
         internal IEnumerator routine;
         internal object wait;
         internal bool done;
@@ -236,7 +237,7 @@ namespace UnityEngine
                 Debug.LogError("Coroutine '" + name + "' couldn't be started!");
                 return null;
             }
-            var co = new Coroutine { owner = mb, routine = (IEnumerator)Call(mb, name, arg) };
+            var co = new Coroutine { owner = mb, name = name, routine = (IEnumerator)Call(mb, name, arg) };
             if (co.routine == null) return null;
             coroutines.Add(co);
             Step(co);

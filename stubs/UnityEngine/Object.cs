@@ -194,6 +194,7 @@ namespace UnityEngine
 
         public Coroutine StartCoroutine(string methodName) { return EngineLoop.StartCoroutine(this, methodName, null); }
         public Coroutine StartCoroutine(string methodName, object value) { return EngineLoop.StartCoroutine(this, methodName, value); }
+        public void StopCoroutine(string methodName) { EngineLoop.StopCoroutines(c => c.owner == this && c.name == methodName); }
         public void StopAllCoroutines() { EngineLoop.StopCoroutines(c => c.owner == this); }
     }
 

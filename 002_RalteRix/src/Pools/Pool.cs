@@ -44,10 +44,11 @@ namespace RalteRix.Pools
         {
             if (m_queue.Count == 0)
             {
-                // When the queue is empty, a new instance is made beyond the prewarmed count. It
-                // is not queued until it is recycled.
+                // When the queue is empty, a new instance is made beyond the prewarmed count and
+                // counted in it. It is not queued until it is recycled.
                 temp = Instantiate(m_Prefab) as GameObject;
                 temp.transform.SetParent(this.transform);
+                m_PrefabCount++;
             }
             else
             {
@@ -89,8 +90,7 @@ namespace RalteRix.Pools
         }
 
         /// <summary>
-        /// Counts objects in use against the prewarm count only. Overflow instances push the result
-        /// above m_PrefabCount.
+        /// Counts objects in use: every instance made, prewarmed or overflow, less those queued.
         /// </summary>
         public int GetCurDeQueueNumber()
         {

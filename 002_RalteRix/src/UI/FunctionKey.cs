@@ -86,8 +86,8 @@ namespace RalteRix.UI
                 }
                 m_PM.Recycle(col.gameObject, "PropEffectPool");
 
-                // Started per hit, so overlapping hits each schedule their own hide one second
-                // later; the earliest one hides the effect.
+                // Restarted per hit, so the effect hides one second after the latest hit.
+                StopCoroutine("ClosePropEffect");
                 StartCoroutine("ClosePropEffect");
             }
         }
