@@ -72,8 +72,8 @@ namespace RalteRix.Players
             m_camera.m_player = this;
             m_HeroManager.m_PlayerControl = this;
             m_PropManager.m_Animator = m_Animator;
-            // Starts true, so input is ignored until the first Update runs. No direction flag is
-            // set yet, so nothing moves and the flag stays true until a step sets one.
+            // Starts true, so input is ignored while the camera makes its opening move;
+            // CameraFollow clears it when that move ends.
             m_StartMove = true;
         }
 
