@@ -36,9 +36,9 @@ namespace MainCamera
 
         private Vector3 m_LongPos;
 
-        private float x;
+        private float m_GapX;
 
-        private float y;
+        private float m_GapY;
 
         /// <summary>
         /// The approach is decided only once, on the first frame with a player. Follow always
@@ -76,16 +76,16 @@ namespace MainCamera
                 }
                 else
                 {
-                    x = Mathf.Abs(m_player.transform.position.x - transform.position.x);
-                    y = Mathf.Abs(m_player.transform.position.y - transform.position.y);
-                    // A tie (x == y) takes the else branch, so the y gap is closed first and x is
+                    m_GapX = Mathf.Abs(m_player.transform.position.x - transform.position.x);
+                    m_GapY = Mathf.Abs(m_player.transform.position.y - transform.position.y);
+                    // A tie (m_GapX == m_GapY) takes the else branch, so the y gap is closed first and x is
                     // glided. For example, with the camera at (0,0), the player at (10,3) and
                     // m_Dis 2, the camera glides to (0,3) and then to (10,3).
-                    if (x > y)
+                    if (m_GapX > m_GapY)
                     {
                         // A smaller gap under m_Dis is snapped at once, so only a single glide
                         // along the larger axis remains.
-                        if (y >= m_Dis)
+                        if (m_GapY >= m_Dis)
                         {
                             m_LongPos = new Vector3(transform.position.x,
                                 Mathf.Clamp(m_player.transform.position.y, cameraMoveRange.rangeYmin,
@@ -114,7 +114,7 @@ namespace MainCamera
                     }
                     else
                     {
-                        if (x >= m_Dis)
+                        if (m_GapX >= m_Dis)
                         {
                             m_LongPos = new Vector3(
                                 Mathf.Clamp(m_player.transform.position.x, cameraMoveRange.rangeXmin,

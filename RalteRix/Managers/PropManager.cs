@@ -195,7 +195,7 @@ namespace RalteRix.Managers
                                     m_Animator.SetTrigger("AtkLeft");
                                     // The argument 3f is passed straight to the stone's slide
                                     // animation.
-                                    m_LevelManager.m_Maps[x, y - 1].GetComponent<Stone>().GameObjectLeft(3f);   //岩石的向左移动动画
+                                    m_LevelManager.m_Maps[x, y - 1].GetComponent<Stone>().DriveLeft(3f);   //岩石的向左移动动画
                                 }
                                 break;
                             default:
@@ -229,7 +229,7 @@ namespace RalteRix.Managers
                                 {
                                     m_Animator.SetTrigger("AtkRight");
                                     m_LevelManager.m_Maps[x, y + 1].GetComponent<Stone>()
-                                    .GameObjectRight(3f);  //岩石的向右移动动画
+                                    .DriveRight(3f);  //岩石的向右移动动画
                                 }
                                 break;
                             default:

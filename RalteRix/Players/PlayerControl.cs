@@ -42,7 +42,7 @@ namespace RalteRix.Players
         /// Cell the hero stood on when the current step began. The trigger handler reads it, and on
         /// arrival Update clears the old cell.
         /// </summary>
-        public int x, y;
+        public int m_LastX, m_LastY;
         public bool m_OpenPropEnd;
         public bool m_SelectIdel;
         public bool m_PlayerMoveStoneLeft;
@@ -83,8 +83,8 @@ namespace RalteRix.Players
         /// <param name="v3"></param>
         private void CreateAddDiamond(Vector3 v3)
         {
-            GameObject Diamond = m_PM.Request("AddDiamonedPool");
-            Diamond.transform.position = new Vector3(v3.x, v3.y, 5);
+            GameObject diamond = m_PM.Request("AddDiamonedPool");
+            diamond.transform.position = new Vector3(v3.x, v3.y, 5);
         }
        private  void CreatePropEffect(Vector3 v3)
         {
@@ -99,9 +99,9 @@ namespace RalteRix.Players
                 case "Diamond":
                     // Clears the previous cell only if it still holds the hero, so whatever has
                     // since moved into that cell is not erased.
-                    if (m_LevelManager.m_Maps[x, y] != null && m_LevelManager.m_Maps[x,y] == this.gameObject)
+                    if (m_LevelManager.m_Maps[m_LastX, m_LastY] != null && m_LevelManager.m_Maps[m_LastX, m_LastY] == this.gameObject)
                     {
-                        m_LevelManager.m_Maps[x, y] = null;
+                        m_LevelManager.m_Maps[m_LastX, m_LastY] = null;
                     }
                     CreateAddDiamond(col.transform.position);
                     m_AudioManager.PlaySource("EatDiamond");
@@ -231,7 +231,7 @@ namespace RalteRix.Players
                     if ( m_LevelManager.m_Maps[m_X, m_Y - 1].GetComponent<Stone>().PlayerMoveStone(true))
                     {
                         SetPlayAnimator("PlayerMoveStoneLeft", "StoneMoveLeft");
-                        m_LevelManager.m_Maps[m_X, m_Y - 1].GetComponent<Stone>().GameObjectLeft(m_MoveStoneSpeed);
+                        m_LevelManager.m_Maps[m_X, m_Y - 1].GetComponent<Stone>().DriveLeft(m_MoveStoneSpeed);
                         // Index 4 makes the hero follow the stone at m_MoveStoneSpeed instead of
                         // m_Speed, so the two stay in step.
                         MoveMethod(4);
@@ -284,7 +284,7 @@ namespace RalteRix.Players
                     if ( m_LevelManager.m_Maps[m_X, m_Y + 1].GetComponent<Stone>().PlayerMoveStone(false))
                     {
                         SetPlayAnimator("PlayerMoveStoneRight", "StoneMoveRight");
-                        m_LevelManager.m_Maps[m_X, m_Y + 1].GetComponent<Stone>().GameObjectRight(m_MoveStoneSpeed);
+                        m_LevelManager.m_Maps[m_X, m_Y + 1].GetComponent<Stone>().DriveRight(m_MoveStoneSpeed);
                         MoveMethod(5);
                     }
                     else
@@ -325,8 +325,8 @@ namespace RalteRix.Players
         {
             // Saves the old cell before stepping, so Update and OnTriggerEnter2D can free it
             // later.
-            x = m_X;
-            y = m_Y;
+            m_LastX = m_X;
+            m_LastY = m_Y;
             switch (index)
             {
                 case 0:

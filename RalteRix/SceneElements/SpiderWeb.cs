@@ -37,7 +37,7 @@ namespace RalteRix.SceneElements
         /// 是否开启计时
         /// </summary>
         [SerializeField]
-        private bool m_StateT;
+        private bool m_IsTiming;
         /// <summary>
         /// 计时器
         /// </summary>
@@ -70,7 +70,7 @@ namespace RalteRix.SceneElements
 
             // The web's cell is cleared so stones and the hero can pass through it.
             m_LevelManager.m_Maps[m_X, m_Y] = null;
-            m_StateT = true;
+            m_IsTiming = true;
             // The first neighbour check happens one full interval after Start.
             m_Timer = m_Interval;
         }
@@ -112,7 +112,7 @@ namespace RalteRix.SceneElements
 
             // Every m_Interval seconds the 3x3 neighbourhood is scanned, and the Show or Close
             // animation is triggered.
-            if (m_StateT)
+            if (m_IsTiming)
             {
                 m_Timer -= Time.deltaTime;
                 if (m_Timer <= 0)

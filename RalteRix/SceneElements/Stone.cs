@@ -113,10 +113,10 @@ namespace RalteRix.SceneElements
         private bool m_IsDriveLeftStone;
 
         /// <summary>
-        /// Count of drives started by GameObjectLeft or GameObjectRight; CloseSmoke1 hides the
+        /// Count of drives started by DriveLeft or DriveRight; CloseSmoke1 hides the
         /// drive smoke only while it is 0, and ResetState sets it back to 0.
         /// </summary>
-        private int m_temp;
+        private int m_DriveCount;
 
 
         /// <summary>
@@ -464,7 +464,7 @@ namespace RalteRix.SceneElements
                     }
                 }
             }
-            m_temp = 0;
+            m_DriveCount = 0;
             m_IsMove = false;
             m_MagicStone = false;
         }
@@ -601,12 +601,12 @@ namespace RalteRix.SceneElements
 
 
         /// <summary>
-        /// Hides the drive smoke only if no drive is counted in m_temp when the wait ends.
+        /// Hides the drive smoke only if no drive is counted in m_DriveCount when the wait ends.
         /// </summary>
         private IEnumerator CloseSmoke1()
         {
             yield return new WaitForSeconds(0.5f);
-            if(m_temp ==0)
+            if(m_DriveCount ==0)
             {
                 m_Smoke1.SetActive(false);
             }
@@ -723,11 +723,11 @@ namespace RalteRix.SceneElements
         /// The caller must first check KickStoneLeft or PlayerMoveStone, because this method claims
         /// m_Y-1 in m_Maps without checking it.
         /// </summary>
-        public void GameObjectLeft(float speed)
+        public void DriveLeft(float speed)
         {
             m_AudioManager.PlaySource("StoneMove");
             m_Smoke1.SetActive(true);
-            m_temp++;
+            m_DriveCount++;
             m_DriveStoneSpeed = speed;
             m_Y--;
             m_TargetPos = m_LevelManager.v3[m_X, m_Y];
@@ -735,11 +735,11 @@ namespace RalteRix.SceneElements
             m_StartDetection = false;
             m_IsDriveLeftStone = true;
         }
-        public void GameObjectRight(float speed)
+        public void DriveRight(float speed)
         {
             m_AudioManager.PlaySource("StoneMove");
             m_Smoke1.SetActive(true);
-            m_temp++;
+            m_DriveCount++;
             m_DriveStoneSpeed = speed;
             m_Y++;
             m_TargetPos = m_LevelManager.v3[m_X, m_Y];
