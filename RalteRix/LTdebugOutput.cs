@@ -22,7 +22,7 @@ public class LTdebugOutput : MonoBehaviour
         Debug.isForbiddenLocal = true;
         Debug.RedirectOutPut += Debug_RedirectOutPut;
         // The log starts hidden. AddLine shows it and its buttons again on the first message.
-        CloseSB();
+        HideLogView();
         Debug.RegistExceptionHandler();
         m_CloseButton.GetComponent<Button>().onClick.AddListener(CloseLog);
         m_ScrollButton.GetComponent<Button>().onClick.AddListener(SetScrollBuntton);
@@ -70,12 +70,12 @@ public class LTdebugOutput : MonoBehaviour
             logSB.AppendLine();
             logSB.Append(head + "<color=" + color + ">" + msg + "</color>");
         }
-        // The whole buffer is reassigned on every message. CloseSB only hides the view, so
+        // The whole buffer is reassigned on every message. HideLogView only hides the view, so
         // reopening shows all earlier lines.
         m_LogPrefeb.text = logSB.ToString();
     }
 
-    void CloseSB()
+    void HideLogView()
     {
         if (m_LogPrefeb.gameObject.activeSelf)
         {
@@ -92,7 +92,7 @@ public class LTdebugOutput : MonoBehaviour
 
     public void CloseLog()
     {
-        CloseSB();
+        HideLogView();
     }
 
     /// <summary>

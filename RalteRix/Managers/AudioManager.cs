@@ -99,9 +99,9 @@ namespace RalteRix.Managers
 				m_SourceEffectValue = m_SaveManager.GetSoundEffect();
 
 			}
-			public void OpenBgMusic(bool isBool)
+			public void OpenBgMusic(bool isOpen)
 			{
-				if (isBool)
+				if (isOpen)
 				{
 					m_isMusicOpen = true;
 					m_BgAudioSource.volume = m_SaveManager.GetVolume();

@@ -59,13 +59,13 @@ namespace RalteRix.Managers
         {
             // m_EnemySum is the enemy count at start; the later methods compare the live count
             // against it.
-            BaseEnemy[] bse = UnityEngine.Object.FindObjectsOfType<BaseEnemy>();
-            m_EnemySum = bse.Length;
+            BaseEnemy[] enemies = UnityEngine.Object.FindObjectsOfType<BaseEnemy>();
+            m_EnemySum = enemies.Length;
             if (m_EnemySum > 0)
             {
-                for (int i = 0; i < bse.Length; i++)
+                for (int i = 0; i < enemies.Length; i++)
                 {
-                    bse[i].m_IsMove = true;
+                    enemies[i].m_IsMove = true;
                 }
             }
         }
@@ -73,17 +73,16 @@ namespace RalteRix.Managers
         /// <summary>
         /// 设置怪物是否能执行运动
         /// </summary>
-        /// <param name="isMove"></param>
-        public void IsStopEnemyMove(bool isMove)
+        /// <param name="isStop"></param>
+        public void IsStopEnemyMove(bool isStop)
         {
             // With no enemies at start, the search is skipped entirely.
             if (m_EnemySum > 0)
             {
-                BaseEnemy[] bse = UnityEngine.Object.FindObjectsOfType<BaseEnemy>();
-                for (int i = 0; i < bse.Length; i++)
+                BaseEnemy[] enemies = UnityEngine.Object.FindObjectsOfType<BaseEnemy>();
+                for (int i = 0; i < enemies.Length; i++)
                 {
-                    // The flag is inverted: passing true stops enemies and false lets them move.
-                    bse[i].m_IsMove = !isMove;
+                    enemies[i].m_IsMove = !isStop;
                 }
             }
         }
@@ -98,9 +97,8 @@ namespace RalteRix.Managers
             // and 3 left gives 2. Enemies spawned later would push this down.
             if (m_EnemySum > 0)
             {
-                BaseEnemy[] bse = UnityEngine.Object.FindObjectsOfType<BaseEnemy>();
-                int willMove = bse.Length;
-                return m_EnemySum - willMove;
+                BaseEnemy[] enemies = UnityEngine.Object.FindObjectsOfType<BaseEnemy>();
+                return m_EnemySum - enemies.Length;
             }
             return 0;
         }

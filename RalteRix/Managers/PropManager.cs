@@ -430,7 +430,7 @@ namespace RalteRix.Managers
                 m_Animator.SetTrigger(animationName);
                 // The old object is only destroyed at the end of the frame, so the map slot is
                 // overwritten with the new mine right away.
-                Destroy(m_LevelManager.m_Maps[x, y].gameObject);
+                Destroy(m_LevelManager.m_Maps[x, y]);
                 GameObject MagicBall = Instantiate(Resources.Load(m_RPM.GetEffectPath("PropMagicBall")), m_LevelManager.v3[x, y], Quaternion.identity) as GameObject;
                 // The glow effect removes itself after 1 second.
                 Destroy(MagicBall, 1);
@@ -448,7 +448,7 @@ namespace RalteRix.Managers
             {
                 m_AudioManager.PlaySource("MagicStone");
                 m_Animator.SetTrigger(animationName);
-                Destroy(m_LevelManager.m_Maps[x, y].gameObject);
+                Destroy(m_LevelManager.m_Maps[x, y]);
                 GameObject MagicBall = Instantiate(Resources.Load(m_RPM.GetEffectPath("PropMagicBall")), m_LevelManager.v3[x, y], Quaternion.identity) as GameObject;
                 Destroy(MagicBall, 1);//实例化一个发光特效
                 MagicBall.transform.position = m_LevelManager.v3[x, y];

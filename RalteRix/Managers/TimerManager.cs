@@ -69,7 +69,7 @@ namespace RalteRix.Managers
                 m_TimerNum = (int)m_Timer;
                 if (OnTimerChangeCallBack != null)
                 {
-                    OnTimerChangeCallBack((float)m_TimerNum);
+                    OnTimerChangeCallBack(m_TimerNum);
                 }
 
                 // This fires once, at the first frame showing 11. The flag is cleared only if a

@@ -56,14 +56,14 @@ namespace RalteRix.Managers
         /// <summary>
         /// set user info data
         /// </summary>
-        public void SetUserInfo(string sid,string name,int glod,int star)
+        public void SetUserInfo(string sid,string name,int gold,int star)
         {
-            m_User.SetUserInfo(sid,name, glod, star);
+            m_User.SetUserInfo(sid,name, gold, star);
         }
 
-        public void SetUserInfo(int glod, string name, int star)
+        public void SetUserInfo(int gold, string name, int star)
         {
-            m_User.SetUserInfo(glod, name, star);
+            m_User.SetUserInfo(gold, name, star);
         }
 
         public void SetUserGold(int gold)

@@ -151,8 +151,8 @@ namespace RalteRix.Managers
 
                         for (int i = 0; i < userStage; i++)
                         {
-                            int a = (int)jd["data"]["stageStar"][i];
-                            m_UserManager.SetLevelInfoData((i + 1).ToString(), a);
+                            int stageStar = (int)jd["data"]["stageStar"][i];
+                            m_UserManager.SetLevelInfoData((i + 1).ToString(), stageStar);
 
                         }
 

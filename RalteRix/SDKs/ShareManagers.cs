@@ -36,44 +36,44 @@ namespace RalteRix.SDKs
         public void ShareMain()
         {
 
-            ShareContent m_Content = new ShareContent();
+            ShareContent content = new ShareContent();
 
-            m_Content.SetTitle("超级虫虫");
-            m_Content.SetText("我的分享");
-            m_Content.SetUrl("http://l.taptap.com/h8SdJtkR");
-            m_Content.SetImageUrl("http://ralterix-data.game-studio.example/images/main.jpg");
-            m_Content.SetShareType(ContentType.Webpage);
+            content.SetTitle("超级虫虫");
+            content.SetText("我的分享");
+            content.SetUrl("http://l.taptap.com/h8SdJtkR");
+            content.SetImageUrl("http://ralterix-data.game-studio.example/images/main.jpg");
+            content.SetShareType(ContentType.Webpage);
             // The three share methods differ only in the image URL. Null lets ShareSDK show its
             // default platform list, and the list is anchored at 100,100.
-            m_SSDK.ShowPlatformList(null, m_Content, 100, 100);
+            m_SSDK.ShowPlatformList(null, content, 100, 100);
         }
 
         public void ShareRanking()
         {
 
 
-            ShareContent m_Content = new ShareContent();
+            ShareContent content = new ShareContent();
 
-            m_Content.SetTitle("超级虫虫");
-            m_Content.SetText("我的分享");
-            m_Content.SetUrl("http://l.taptap.com/h8SdJtkR");
-            m_Content.SetImageUrl("http://ralterix-data.game-studio.example/images/ranking.jpg");
-            m_Content.SetShareType(ContentType.Webpage);
-            m_SSDK.ShowPlatformList(null, m_Content, 100, 100);
+            content.SetTitle("超级虫虫");
+            content.SetText("我的分享");
+            content.SetUrl("http://l.taptap.com/h8SdJtkR");
+            content.SetImageUrl("http://ralterix-data.game-studio.example/images/ranking.jpg");
+            content.SetShareType(ContentType.Webpage);
+            m_SSDK.ShowPlatformList(null, content, 100, 100);
         }
 
         public void ShareLose()
         {
 
 
-            ShareContent m_Content = new ShareContent();
+            ShareContent content = new ShareContent();
 
-            m_Content.SetTitle("超级虫虫");
-            m_Content.SetText("我的分享");
-            m_Content.SetUrl("http://l.taptap.com/h8SdJtkR");
-            m_Content.SetImageUrl("http://ralterix-data.game-studio.example/images/fail.jpg");
-            m_Content.SetShareType(ContentType.Webpage);
-            m_SSDK.ShowPlatformList(null, m_Content, 100, 100);
+            content.SetTitle("超级虫虫");
+            content.SetText("我的分享");
+            content.SetUrl("http://l.taptap.com/h8SdJtkR");
+            content.SetImageUrl("http://ralterix-data.game-studio.example/images/fail.jpg");
+            content.SetShareType(ContentType.Webpage);
+            m_SSDK.ShowPlatformList(null, content, 100, 100);
         }
 
         public void ShareResultHandler(int reqID, ResponseState state, PlatformType type, Hashtable result)
