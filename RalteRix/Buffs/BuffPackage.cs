@@ -28,11 +28,11 @@ namespace RalteRix.Buffs
         {
             if (col.tag == "Player")
             {
-                // The sound plays inside ShowHideGameObject, so here it follows ClearBuff when a
+                // The sound plays inside ChooseRandomBuff, so here it follows ClearBuff when a
                 // buff is being replaced.
                 if (string.IsNullOrEmpty(m_buffManager.CurBuff))
                 {
-                    ShowHideGameObject();
+                    ChooseRandomBuff();
                     m_buffManager.UseBuff(true);
                     Destroy(this.gameObject);
                 }
@@ -41,7 +41,7 @@ namespace RalteRix.Buffs
                     // ClearBuff runs before the new buff is chosen, so the random pick is applied
                     // to a cleared manager.
                     m_buffManager.ClearBuff();
-                    ShowHideGameObject();
+                    ChooseRandomBuff();
 
                     m_buffManager.UseBuff(true);
                     Destroy(this.gameObject);
@@ -51,12 +51,11 @@ namespace RalteRix.Buffs
         /// <summary>
         /// 随机选择一个buff并播放对应音效
         /// </summary>
-        void ShowHideGameObject()
+        void ChooseRandomBuff()
         {
             // The int overload excludes the upper bound, so 0 to 4 each come up with 1/5 chance. A
             // new case needs this bound raised.
-            int temp = Random.Range(0, 5);
-            switch (temp)
+            switch (Random.Range(0, 5))
             {
                 // Buff names and sound names must match the ones the single-buff pickups use.
                 case 0:

@@ -403,20 +403,20 @@ namespace RalteRix.Joystick
         /// <summary>
         /// 控制摇杆是否实体化
         /// </summary>
-        /// <param name="isbool"></param>
-        public void HideJoystick(bool isbool)
+        /// <param name="isShow"></param>
+        public void HideJoystick(bool isShow)
         {
-            if (isbool)
+            if (isShow)
             {
-                m_IsMove = isbool;
-                m_UIJoystickShow.m_Central.SetActive(!isbool);
-                m_ETCJoystick.gameObject.SetActive(isbool);
+                m_IsMove = isShow;
+                m_UIJoystickShow.m_Central.SetActive(!isShow);
+                m_ETCJoystick.gameObject.SetActive(isShow);
             }
             else
             {
-                m_IsMove = isbool;
-                m_UIJoystickShow.m_Central.SetActive(!isbool);
-                m_ETCJoystick.gameObject.SetActive(isbool);
+                m_IsMove = isShow;
+                m_UIJoystickShow.m_Central.SetActive(!isShow);
+                m_ETCJoystick.gameObject.SetActive(isShow);
                 m_LastCurDirection = CurDirection;
                 m_JoystickMove = false;
                 CurDirection = EDirection.Origin;

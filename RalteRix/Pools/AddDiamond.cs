@@ -11,7 +11,7 @@ namespace RalteRix.Pools
     /// </summary>
     public class AddDiamond : MonoBehaviour, IObjectInfo
     {
-        private LevelCommonDataPanael m_pos;
+        private LevelCommonDataPanael m_DataPanel;
         private Vector3 m_TargerPos;
         private float m_Speed = 8;
         public void Init()
@@ -28,9 +28,9 @@ namespace RalteRix.Pools
         void Start()
         {
            
-            m_pos = FindObjectOfType<LevelCommonDataPanael>();
+            m_DataPanel = FindObjectOfType<LevelCommonDataPanael>();
              
-            m_TargerPos = m_pos.GetDiamondEffectGoPos();
+            m_TargerPos = m_DataPanel.GetDiamondEffectGoPos();
         }
 
         // Update is called once per frame
@@ -38,7 +38,7 @@ namespace RalteRix.Pools
         {
             // The target is read again every frame, so the icon follows the counter if the panel
             // moves.
-            m_TargerPos = m_pos.GetDiamondEffectGoPos();
+            m_TargerPos = m_DataPanel.GetDiamondEffectGoPos();
             transform.position = Vector3.MoveTowards(transform.position, m_TargerPos, Time.deltaTime * m_Speed);
 
 

@@ -83,16 +83,16 @@ namespace RalteRix.Props
 		/// 火球移动
 		/// </summary>
 		/// <param name="v3">目标位置</param>
-		/// <param name="i">0：下方向，1：上方向，2：左方向，3：右方向</param>
-		public void FireballMove(Vector3 v3, int i, ResourcePathManager RPM)
+		/// <param name="direction">0：上方向，1：下方向，2：左方向，3：右方向</param>
+		public void FireballMove(Vector3 v3, int direction, ResourcePathManager RPM)
 		{
 			// The effect is parented to the fireball, so it follows it and is destroyed with it.
 			m_RPM = RPM;
 			effect = Instantiate(Resources.Load(m_RPM.GetEffectPath("PropFireBall"))) as GameObject;
 			effect.transform.parent = transform;
 			effect.transform.localPosition = Vector3.zero;
-			// Values of i outside 0 to 3 leave the effect unrotated, the same as 1 (up).
-			switch (i)
+			// Values of direction outside 0 to 3 leave the effect unrotated, the same as 1 (down).
+			switch (direction)
 			{
 				case 0:
 					effect.transform.Rotate(new Vector3(0, 0, 180));
