@@ -18,7 +18,7 @@ namespace RalteRix.UI
 
         private Text m_Log;
 
-        private bool m_bools = true;
+        private bool m_IsHidden = true;
 
         // Use this for initialization
         void Start()
@@ -41,11 +41,11 @@ namespace RalteRix.UI
         public override void OpenPanel()
         {
             base.OpenPanel();
-            // m_bools blocks reopening while the panel is showing, so calls made during the 1.5
+            // m_IsHidden blocks reopening while the panel is showing, so calls made during the 1.5
             // seconds are ignored and the hide timer is not restarted.
-            if (m_bools)
+            if (m_IsHidden)
             {
-                m_bools = false;
+                m_IsHidden = false;
                 gameObject.SetActive(true);
                 StartCoroutine("Hidepanel");
             }
@@ -56,7 +56,7 @@ namespace RalteRix.UI
             yield return new WaitForSeconds(1.5f);
             // The flag is reset before deactivating, so the next OpenPanel can show the panel
             // again.
-            m_bools = true;
+            m_IsHidden = true;
             gameObject.SetActive(false);
         }
 
@@ -65,7 +65,7 @@ namespace RalteRix.UI
         /// </summary>
         void OnDisable()
         {
-            m_bools = true;
+            m_IsHidden = true;
         }
     }
 }

@@ -133,9 +133,9 @@ namespace RalteRix.UI
         public class GuideCardBg : MonoBehaviour, IPointerClickHandler
         {
             private HaveBeenCollectedGuideCardPanel m_GuideCardUI;
-            public void Setup(HaveBeenCollectedGuideCardPanel hbcgcp)
+            public void Setup(HaveBeenCollectedGuideCardPanel panel)
             {
-                m_GuideCardUI = hbcgcp;
+                m_GuideCardUI = panel;
             }
             public void OnPointerClick(PointerEventData eventData)
             {

@@ -145,20 +145,19 @@ namespace RalteRix.UI
         }
 
         /// <summary>
-        /// Despite the local's name this yields minutes. Whole hours are dropped by % 3600, so 3725
-        /// s shows "02 : 05".
+        /// Whole hours are dropped by % 3600, so 3725 s shows "02 : 05".
         /// </summary>
         string GetMinute(float time)
         {
-            int Hour = (int)((time % 3600) / 60);
+            int minute = (int)((time % 3600) / 60);
             string tip;
-            if (Hour < 10)
+            if (minute < 10)
             {
-                tip = "0" + Hour + " : ";
+                tip = "0" + minute + " : ";
             }
             else
             {
-                tip = "" + Hour + " : ";
+                tip = "" + minute + " : ";
             }
             return tip;
         }

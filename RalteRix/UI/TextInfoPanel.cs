@@ -10,7 +10,7 @@ namespace RalteRix.UI
     public class TextInfoPanel : BaseUI
     {
         private Transform m_Transfrom;
-        bool m_bools = true;
+        bool m_IsHidden = true;
 
         private void Start()
         {
@@ -21,11 +21,10 @@ namespace RalteRix.UI
         public override void OpenPanel()
         {
             base.OpenPanel();
-            // m_bools is the "not showing" flag. It is cleared here and set again only when the
-            // coroutine ends.
-            if (m_bools)
+            // m_IsHidden is cleared here and set again only when the coroutine ends.
+            if (m_IsHidden)
             {
-                m_bools = false;
+                m_IsHidden = false;
                 m_Transfrom.gameObject.SetActive(true);
                 StartCoroutine("Hidepanel");
             }           
@@ -34,7 +33,7 @@ namespace RalteRix.UI
         IEnumerator Hidepanel()
         {
             yield return new WaitForSeconds(1.5f);
-            m_bools = true;
+            m_IsHidden = true;
             m_Transfrom.gameObject.SetActive(false);
 
         }

@@ -49,7 +49,7 @@ namespace RalteRix.UI
                     // frames.
                     this.m_progress++;
                 }
-                this.SetLoadingPercentage(((float) this.m_progress) / 100f);
+                this.SetLoadingPercentage(this.m_progress / 100f);
                 if (this.m_progress == 100)
                 {
                     this.async.allowSceneActivation = true;

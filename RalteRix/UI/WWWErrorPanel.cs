@@ -12,15 +12,15 @@ namespace RalteRix.UI
 	{
 		private Button m_Button;
 
-		private GameObject obj;
+		private GameObject m_Bg;
 		// Use this for initialization
 		void Start()
 		{
-			obj = transform.GetChild(0).gameObject;
+			m_Bg = transform.GetChild(0).gameObject;
 			m_Button = transform.FindChild("Bg/ReturnBtn").GetComponent<Button>();
 			m_Button.onClick.AddListener(LoadLoginScene);
 			// The dialog content stays hidden until OpenPanel.
-			obj.SetActive(false);
+			m_Bg.SetActive(false);
 		}
 
 		void LoadLoginScene()
@@ -33,7 +33,7 @@ namespace RalteRix.UI
 		public override void OpenPanel()
 		{
 			base.OpenPanel();
-			obj.SetActive(true);
+			m_Bg.SetActive(true);
 		}
 
 		public override void ClosePanel()

@@ -95,8 +95,8 @@ namespace RalteRix.UI
 		/// <summary>
 		/// 返回计费回调。
 		/// </summary>
-		/// <param name="str">Bool.</param>
-		private void AddGoldCallBack(bool str){
+		/// <param name="isWin">Bool.</param>
+		private void AddGoldCallBack(bool isWin){
 			// Only the button pressed last is re-enabled. The bool result is not checked, so
 			// success and failure both restore it.
 			switch(m_Index){

@@ -50,7 +50,7 @@ namespace RalteRix.UI
 		/// Button that opened this dialog; it is hidden after a successful purchase so each item
 		/// can be bought once.
 		/// </summary>
-		private GameObject AddPropByn;
+		private GameObject m_AddPropBtn;
 		void Start()
 		{
 			m_TalkingData = Singletons.SingletonTemplate<TalkingDataManager>.GetInstance();
@@ -102,7 +102,7 @@ namespace RalteRix.UI
 		public void SetShowPanel(ECommonUIType ECUT, GameObject btn)
 		{
 			m_ECommonUIType = ECUT;
-			AddPropByn = btn;
+			m_AddPropBtn = btn;
 		}
 
 		//购买道具界面
@@ -159,7 +159,7 @@ namespace RalteRix.UI
 				return;
 			}
 			m_Ok.interactable = true;
-			AddPropByn.SetActive(false);
+			m_AddPropBtn.SetActive(false);
 			switch (m_ECommonUIType)
 			{
 				case ECommonUIType.BuyDiamond:

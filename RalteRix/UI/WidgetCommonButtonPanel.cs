@@ -69,8 +69,8 @@ namespace RalteRix.UI
 			m_StarNum.text=m_UserManager.m_User.m_StarNum.ToString()+"/288";
 		}
 		//金币发生变化的回调
-		private void OnChangeUserGoldNumCallBack(int f){
-			m_GoldNum.text=f.ToString();
+		private void OnChangeUserGoldNumCallBack(int gold){
+			m_GoldNum.text=gold.ToString();
 		}
 
 		//返回主场景按钮

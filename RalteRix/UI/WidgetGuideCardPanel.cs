@@ -103,9 +103,9 @@ namespace RalteRix.UI
         {
             private System.Action ac;
 
-            public void Setup(System.Action uim)
+            public void Setup(System.Action action)
             {
-                ac = uim;
+                ac = action;
             }
 
             public void OnPointerClick(PointerEventData eventData)

@@ -112,7 +112,7 @@ namespace RalteRix.UI
 			//通过传递的值加载对应的数据，读取<LevelInfo>类获得3个值。
 			private int m_GetStarNum;
 			//监听调转场景的回调
-			private Action<int> m_WLMP;
+			private Action<int> m_ClickLevelCallBack;
 			//点击事件
 			private Button m_Button;
 			//背景图片
@@ -149,7 +149,7 @@ namespace RalteRix.UI
 			//转换为可识别数据类型<LevelInfo>存储数据。
 			public void SetUp(LevelInfo li,Action<int> ac){
 				this.m_LevelInfo=li;
-				this.m_WLMP=ac;
+				this.m_ClickLevelCallBack=ac;
 			}
 			private void SetImage(){
 				//加载3个Start
@@ -165,7 +165,7 @@ namespace RalteRix.UI
 			//关卡点击的回调
 			private void OnClick(){
 				// m_levelId must be plain integer text, or int.Parse throws.
-				m_WLMP(int.Parse(m_LevelInfo.m_levelId));
+				m_ClickLevelCallBack(int.Parse(m_LevelInfo.m_levelId));
 			}
 			//垃圾回收
 			private void OnDestroy(){

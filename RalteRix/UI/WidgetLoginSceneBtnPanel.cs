@@ -19,7 +19,7 @@ namespace RalteRix.UI
 
         void Start()
         {
-            this.m_YiJieManager = UnityEngine.Object.FindObjectOfType(typeof(YiJieSdkManager)) as YiJieSdkManager;
+            this.m_YiJieManager = UnityEngine.Object.FindObjectOfType<YiJieSdkManager>();
             this.m_YiJieManager.OnYijieLoginWinCallBack += new Action<bool>(this.YijieLoginWinCallBack);
             this.m_WWWManager = WWWManager.GetInstance();
             this.m_WWWManager.OnLoginedCallBack += new Action<bool>(this.LoginWinCallBack);
@@ -31,10 +31,10 @@ namespace RalteRix.UI
             this.m_Version.text = ":" + Application.version;
         }
 
-        private void YijieLoginWinCallBack(bool isBoll)
+        private void YijieLoginWinCallBack(bool isWin)
         {
             // Interactable is the inverse of the flag.
-            this.m_Play.interactable = !isBoll;
+            this.m_Play.interactable = !isWin;
         }
 
         private void PlayGameButton()

@@ -31,7 +31,7 @@ namespace RalteRix.UI
         private Button m_ReturnBtn;
         private Button m_AnewBtn;
         private Button m_NextBtn;
-        private LevelCommonDataPanael m_GameObjectEffect;
+        private LevelCommonDataPanael m_DataPanel;
         private WWWManager m_WWWManager;
         private UserManager m_UserManager;
         private TimerManager m_TimerManager;
@@ -79,7 +79,7 @@ namespace RalteRix.UI
             this.m_UIRM = UIResourceManager.GetInstance();
             this.m_TalkingData = TalkingDataManager.GetInstance();
             this.m_Joystick = UnityEngine.Object.FindObjectOfType(typeof(Joystick.MyJoystickControl)) as Joystick.MyJoystickControl;
-            this.m_GameObjectEffect = UnityEngine.Object.FindObjectOfType(typeof(LevelCommonDataPanael)) as LevelCommonDataPanael;
+            this.m_DataPanel = UnityEngine.Object.FindObjectOfType<LevelCommonDataPanael>();
             this.m_Animator = base.GetComponent<Animator>();
             this.m_GatherDiamond = base.transform.FindChild("SettlementAwardNum/DiamondCount").GetComponent<Text>();
             this.m_ExtraDiamond = base.transform.FindChild("SettlementAwardNum/OtherDiamondCount").GetComponent<Text>();
@@ -114,7 +114,7 @@ namespace RalteRix.UI
             // This must follow the m_TimeCount assignment, because the time star compares against
             // it.
             this.SettlementResults();
-            this.m_GameObjectEffect.UIeffect.SetActive(false);
+            this.m_DataPanel.UIeffect.SetActive(false);
             // Update starts counting only after the 0.2 s wait in AnimatorPlayEnd.
             base.StartCoroutine("AnimatorPlayEnd");
             this.m_Animator.SetTrigger("Show");
@@ -228,8 +228,8 @@ namespace RalteRix.UI
         {
             if (isWin)
             {
-                // 0x60 (96) is also the level at which SettlementEnd leaves out the Next button.
-                if (this.m_UserManager.GetMaxLevelInfoNum() < 0x60)
+                // 96 is also the level at which SettlementEnd leaves out the Next button.
+                if (this.m_UserManager.GetMaxLevelInfoNum() < 96)
                 {
                     this.m_UserManager.SetMaxLevel();
                 }
@@ -243,7 +243,7 @@ namespace RalteRix.UI
 
         private void SettlementEnd()
         {
-            if (this.m_UserManager.m_CurLevel == 0x60)
+            if (this.m_UserManager.m_CurLevel == 96)
             {
                 this.m_ReturnBtn.gameObject.SetActive(true);
                 this.m_AnewBtn.gameObject.SetActive(true);
@@ -261,9 +261,9 @@ namespace RalteRix.UI
             this.m_AudioManager.PlaySource("OnClick");
             switch (this.m_UserManager.m_CurLevel)
             {
-                // Moving on from level 0x31 (49) needs 130 stars in total, and from 0x4f (79) it
-                // needs 0xbe (190). Short of that, a prompt opens and the level does not advance.
-                case 0x31:
+                // Moving on from level 49 needs 130 stars in total, and from 79 it
+                // needs 190. Short of that, a prompt opens and the level does not advance.
+                case 49:
                     if (this.m_UserManager.m_User.m_StarNum < 130)
                     {
                         this.m_UiManager.OpenPanelMainScene("WidgetOpenLevelPrompt", "Num130");
@@ -271,8 +271,8 @@ namespace RalteRix.UI
                     }
                     break;
                 
-                case 0x4f:
-                    if (this.m_UserManager.m_User.m_StarNum < 0xbe)
+                case 79:
+                    if (this.m_UserManager.m_User.m_StarNum < 190)
                     {
                         this.m_UiManager.OpenPanelMainScene("WidgetOpenLevelPrompt", "Num190");
                         return;
