@@ -59,7 +59,7 @@ namespace RalteRix.UI
         private float m_TotalScore;
         private bool m_StateSettlement;
         private float timer;
-        private int temp;
+        private int m_ShownTotal;
         /// <summary>
         /// Seconds the total takes to count up in Update.
         /// </summary>
@@ -162,8 +162,8 @@ namespace RalteRix.UI
                 // Linear count-up. At timer 0.5 s with m_Timer 1 and total 1045, it shows 522. The
                 // last frame can push timer past m_Timer, so the exact total is written once the
                 // time is up.
-                this.temp = (int) ((this.timer / this.m_Timer) * this.m_TotalScore);
-                this.m_Total.text = this.temp.ToString();
+                this.m_ShownTotal = (int) (this.timer / this.m_Timer * this.m_TotalScore);
+                this.m_Total.text = this.m_ShownTotal.ToString();
                 if (this.timer > this.m_Timer)
                 {
                     this.m_Total.text = this.m_TotalScore.ToString();
@@ -309,27 +309,27 @@ namespace RalteRix.UI
         /// </summary>
         private string GetTime(float time)
         {
-            return (this.GetMinute(time) + this.GetSecond(time));
+            return this.GetMinute(time) + this.GetSecond(time);
         }
 
         private string GetMinute(float time)
         {
-            int num = (int) (((time % 3600f) / 60f));
-            if (num < 10)
+            int minute = (int) (time % 3600f / 60f);
+            if (minute < 10)
             {
-                return (("0" + num.ToString()) + ":");
+                return "0" + minute.ToString() + ":";
             }
-            return (num.ToString() + ":");
+            return minute.ToString() + ":";
         }
 
         private string GetSecond(float time)
         {
-            int num = (int) ((time % 3600f) % 60f);
-            if (num < 10)
+            int second = (int) (time % 3600f % 60f);
+            if (second < 10)
             {
-                return ("0" + num.ToString());
+                return "0" + second.ToString();
             }
-            return num.ToString();
+            return second.ToString();
         }
 
         /// <summary>
