@@ -78,9 +78,9 @@ namespace MainCamera
                 {
                     m_GapX = Mathf.Abs(m_player.transform.position.x - transform.position.x);
                     m_GapY = Mathf.Abs(m_player.transform.position.y - transform.position.y);
-                    // A tie (m_GapX == m_GapY) takes the else branch, so the y gap is closed first and x is
-                    // glided. For example, with the camera at (0,0), the player at (10,3) and
-                    // m_Dis 2, the camera glides to (0,3) and then to (10,3).
+                    // A tie (m_GapX == m_GapY) takes the else branch, so the y gap is closed first
+                    // and x is glided. For example, with the camera at (0,0), the player at (10,3)
+                    // and m_Dis 2, the camera glides to (0,3) and then to (10,3).
                     if (m_GapX > m_GapY)
                     {
                         // A smaller gap under m_Dis is snapped at once, so only a single glide
